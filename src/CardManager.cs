@@ -628,7 +628,7 @@ public class CardManager : MonoBehaviour
 
             CreatureAnimationType animation = action.GetAnimationType();
 
-            if(animation == CreatureAnimationType.Attack)
+            if(animation == CreatureAnimationType.Bump)
             {
                 // The attack animation walks the card toward a point below the board, then back to
                 // its saved position after Execute.
@@ -650,7 +650,7 @@ public class CardManager : MonoBehaviour
             string message = action.Execute(creatureCards[i]); //This resets the prefab mid-execution
             UpdateTopPanel(creatureCards[i].obj, message);
 
-            if (animation == CreatureAnimationType.Attack)
+            if (animation == CreatureAnimationType.Bump)
             {
                 NoiseMaker.Instance.Play(action.audioClip);
                 yield return MoveObject(creatureCards[i].obj, pos, majorScreenRedFlash);
@@ -1462,7 +1462,7 @@ public class CardManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Every card whose action is not a Damage attack becomes a consumable Paper card. Paper itself
+    /// Every attack card (physical or magic damage) becomes a consumable Paper card. Paper itself
     /// has a null action, so this needs every slot to hold a card with an action.
     /// </summary>
     private void creatureDisarmPlayer()
@@ -1476,7 +1476,7 @@ public class CardManager : MonoBehaviour
 
         for (int i = 0; i < playerHand.Length; i++)
         {
-            if (playerHand[i].action.damageType != PlayerAttackType.Damage)
+            if (playerHand[i].action.damageType != DamageType.none)
             {
                 ReplacePlayerCardAt(i, junkCard);
             }
@@ -1499,7 +1499,7 @@ public class CardManager : MonoBehaviour
 
         for (int i = 0; i < playerHand.Length; i++)
         {
-            if (playerHand[i].action.damageType == PlayerAttackType.Damage)
+            if (playerHand[i].action.damageType == DamageType.none)
             {
                 ReplacePlayerCardAt(i, junkCard);
             }

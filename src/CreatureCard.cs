@@ -13,6 +13,7 @@ public class CreatureBlueprint
     public string info;
     public List<Effect> startingEffects;
     public bool isUndead;
+    public CreatureBlueprint(string name, string prefab, int hitDie) : this(name, prefab, hitDie, new List<CreatureAction>(), null, null) { }
     public CreatureBlueprint(string name, string prefab, int hitDie, List<CreatureAction> attacks, List<string> sayings, string info) : this(name, prefab, hitDie, new DefaultActionManager(attacks), sayings, info) { }
     public CreatureBlueprint(string name, string prefab, int hitDie, CreatureActionManager attacks, List<string> sayings, string info)
     {

@@ -12,6 +12,8 @@ public class CreatureMultiBuff : CreatureAction
     /// <summary>
     /// The description is shown as given, with no "{spr}" substitution.
     /// </summary>
+    public CreatureMultiBuff(string name, CreatureAnimationType anim, List<CreatureAction> actions, string description) : this(name, anim, actions, description, null) { }
+
     public CreatureMultiBuff(string name, CreatureAnimationType anim, List<CreatureAction> actions, string description, string audioClip) : base(name, audioClip)
     {
         this.animation = anim;

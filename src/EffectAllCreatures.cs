@@ -10,6 +10,8 @@ public class EffectAllCreatures : CreatureAction
     protected String description;
     protected String verb;
 
+    public EffectAllCreatures(string name, string description, string verb, Effect effect) : this(name, description, verb, effect, null) { }
+
     public EffectAllCreatures(string name, string description, string verb, Effect effect, string audioClip) : base(name, audioClip)
     {
         this.effect = effect;

@@ -36,6 +36,8 @@ public class PlayerCard
 
 	public string audioClip;
 
+	public PlayerCard(string name, int shopCost, string prefab, string buyableTileName, int energyCount) : this(name, shopCost, prefab, buyableTileName, energyCount, null) {}
+
 	public PlayerCard(string name, int shopCost, string prefab, string buyableTileName, int energyCount, PlayerAction action) {
 		this.name = name;
 		this.shopCost = shopCost;

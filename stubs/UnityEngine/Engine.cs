@@ -530,11 +530,11 @@ namespace UnityEngine
             Frame();
         }
 
-        /// <summary>A finger touches down, holds, moves in steps to the end point and lifts.</summary>
+        /// <summary>A finger touches down, holds long enough to be a long press, moves in steps to the end point and lifts.</summary>
         public static void Drag(Vector2 from, Vector2 to, int steps = 12)
         {
             Input.Down(new[] { from });
-            RunFor(0.15f);
+            RunFor(0.7f);
             for (int i = 1; i <= steps; i++)
             {
                 Input.Move(new[] { from + (to - from) * ((float)i / steps) });
@@ -572,6 +572,21 @@ namespace UnityEngine
             Input.scroll = 0;
             Frame();
         }
+
+        /// <summary>A finger taps a world point.</summary>
+        public static void TapWorld(Vector2 world) => Tap(WorldToScreen(world));
+
+        /// <summary>A finger taps the centre of the active object with this name; false if there is none.</summary>
+        public static bool TapObject(string name)
+        {
+            GameObject g = Find(name);
+            if (g == null) return false;
+            TapWorld(CentreOf(g));
+            return true;
+        }
+
+        /// <summary>A finger drags from one world point to another.</summary>
+        public static void DragWorld(Vector2 from, Vector2 to) => Drag(WorldToScreen(from), WorldToScreen(to));
 
         /// <summary>The active object with this name, or null.</summary>
         public static GameObject Find(string name) => SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);

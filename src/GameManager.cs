@@ -450,6 +450,7 @@ public class GameManager : MonoBehaviour
 		SurrogateSelector surrogateSelector = new SurrogateSelector();
 		Vector2IntSerializationSurrogate v2iSS = new Vector2IntSerializationSurrogate();
 		surrogateSelector.AddSurrogate(typeof(Vector2Int), new StreamingContext(StreamingContextStates.All), v2iSS);
+		surrogateSelector.AddSurrogate(typeof(System.Random), new StreamingContext(StreamingContextStates.All), new RandomSerializationSurrogate());
 		bf.SurrogateSelector = surrogateSelector;
 
 		return bf;

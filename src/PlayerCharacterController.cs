@@ -174,6 +174,7 @@ public class PlayerCharacterController : MonoBehaviour
 	{
 		FingersScript.Instance.RemoveGesture(tapGesture);
 		FingersScript.Instance.RemoveGesture(scaleGesture);
+		FingersScript.Instance.RemoveGesture(longPressGesture);
 		FingersScript.Reset();
 	}
 

@@ -1,0 +1,66 @@
+using System;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The prefabs the Floor scene loads: the class avatars, the shopkeeper, the awoken symbol over a
+/// waking monster, the floating world text, and the name/description block of a deck thumbnail.
+/// </summary>
+public static class FloorPrefabs
+{
+    public static void Register()
+    {
+        foreach (CharacterClass characterClass in Enum.GetValues(typeof(CharacterClass)))
+            for (int avatar = 0; avatar < 2; avatar++)
+                Engine.Prefabs["Characters/" + characterClass + "-" + avatar] = () => Figure("Avatar");
+        Engine.Prefabs["Prefabs/Shopkeeper"] = () => Figure("Shopkeeper");
+        Engine.Prefabs["Prefabs/awoken_symbol2"] = () => Figure("Awoken Symbol");
+        Engine.Prefabs["Prefabs/WorldText"] = WorldText;
+        Engine.Prefabs["Deck/NameDescription"] = NameDescription;
+    }
+
+    /// <summary>A figure standing on the floor: a sprite that the code can move.</summary>
+    private static GameObject Figure(string name)
+    {
+        GameObject g = Make.Object(name);
+        Make.Sprite(g);
+        g.AddComponent<Rigidbody2D>();
+        return g;
+    }
+
+    /// <summary>A text floating over the floor (e.g. "+1 gold"), placed on the world canvas.</summary>
+    private static GameObject WorldText()
+    {
+        GameObject g = Make.Rect(null, "WorldText", 0, 0, 2, 0.5f);
+        g.AddComponent<TextMeshProUGUI>();
+        g.AddComponent<WorldText>();
+        return g;
+    }
+
+    /// <summary>A card thumbnail's texts: child 0 the name (its child 0 the energy icon), child 1 the description.</summary>
+    private static GameObject NameDescription()
+    {
+        GameObject g = Make.Rect(null, "NameDescription", 30, 0, 300, 120);
+        Text name = Make.Text(g.transform, "Name", "", 0, 30, 300, 40, 28);
+        Make.Image(name.transform, "Energy Icon", 0, 0, 30, 30);
+        Make.Text(g.transform, "Description", "", 0, -20, 300, 70, 22);
+        return g;
+    }
+}
+
+/// <summary>
+/// TEMPORARY, until the battle branch's creature prefabs land: a plain sprite for each creature
+/// that has no prefab yet, so floors can place their monsters. Remove after merging `battle`.
+/// </summary>
+public static class TemporaryCreaturePrefabs
+{
+    public static void Register()
+    {
+        foreach (CreatureBlueprint creature in Creatures.GetInstance().AllCreatures.Values)
+        {
+            string path = "Prefabs/" + creature.prefab;
+            if (!Engine.Prefabs.ContainsKey(path)) Engine.Prefabs[path] = () => { GameObject g = Make.Object(creature.prefab); Make.Sprite(g); return g; };
+        }
+    }
+}

@@ -24,7 +24,9 @@ public static class ScreenText
         Vector3 w = DivineFavor.TilemapUtils.GridCoordsToWorldCoords(p);
         sb.Append(string.Format(CultureInfo.InvariantCulture, "floor {0}/{1}, player cell {2} {3} at world point {4:0.##} {5:0.##}; cell x y is at world point x+0.5 y+0.5\n",
             GameManager.Instance.CurrentGameState.CurrentFloor + 1, GameManager.totalFloors, p.x, p.y, w.x, w.y));
-        sb.Append("map x ").Append(p.x - radius).Append("..").Append(p.x + radius).Append(" left to right, y ").Append(p.y + radius).Append("..").Append(p.y - radius).Append(" top to bottom\n");
+        sb.Append("map x ").Append(p.x - radius).Append("..").Append(p.x + radius).Append(" left to right (last digit above), y ").Append(p.y + radius).Append("..").Append(p.y - radius).Append(" top to bottom\n     ");
+        for (int x = p.x - radius; x <= p.x + radius; x++) sb.Append(System.Math.Abs(x) % 10);
+        sb.Append('\n');
         for (int y = p.y + radius; y >= p.y - radius; y--)
         {
             sb.Append(y.ToString().PadLeft(4)).Append(' ');

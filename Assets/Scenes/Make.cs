@@ -111,6 +111,14 @@ public static class Make
         return box;
     }
 
+    /// <summary>A blank placeholder picture with a name.</summary>
+    public static Sprite Picture(string name)
+    {
+        Sprite sprite = UnityEngine.Sprite.Create(null, new UnityEngine.Rect(0, 0, 1, 1), Vector2.zero);
+        sprite.name = name;
+        return sprite;
+    }
+
     /// <summary>A sprite with a placeholder picture.</summary>
     public static SpriteRenderer Sprite(GameObject g, string resourcePath = "Deck/Background")
     {

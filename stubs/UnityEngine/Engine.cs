@@ -632,6 +632,9 @@ namespace UnityEngine
                 if (!string.IsNullOrEmpty(text) && g.components.OfType<Behaviour>().Any(b => b.enabled && (b is Text || b is InputField || b is TMPro.TextMeshProUGUI)))
                     sb.Append("text ").Append(g.name).Append(": ").Append(text.Replace("\n", " / ")).Append('\n');
             }
+            foreach (GameObject g in shown)
+                if (g.GetComponent<Image>() is Image image && image.enabled && image.sprite != null)
+                    sb.Append("image ").Append(g.name).Append(": ").Append(image.sprite.name).Append(image.color.a < 1 ? " (faded)" : "").Append('\n');
             var buttons = shown.Where(g => g.GetComponent<Button>() is Button b && b.enabled && b.interactable).Select(g => g.name).ToList();
             if (buttons.Count > 0) sb.Append("buttons: ").Append(string.Join(", ", buttons)).Append('\n');
             foreach (GameObject g in shown)

@@ -37,7 +37,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Engine.Reset();
-        Directory.Delete(DataDir, true);
+        if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
     }
 
     /// <summary>Loads a scene as the start does and lets its first frames run.</summary>

@@ -481,7 +481,7 @@ public class CardManager : MonoBehaviour
         // not the ones left alive.
         foreach (var kvp in GameManager.Instance.CurrentEncounters)
         {
-            if (kvp.Value.EnemyName.Equals("Undead Lord"))
+            if (kvp.Value.EnemyName.Equals("亡灵领主"))
             {
                 beatFinalBoss = true;
             }

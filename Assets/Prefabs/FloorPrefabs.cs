@@ -43,24 +43,8 @@ public static class FloorPrefabs
     {
         GameObject g = Make.Rect(null, "NameDescription", 30, 0, 300, 120);
         Text name = Make.Text(g.transform, "Name", "", 0, 30, 300, 40, 28);
-        Make.Image(name.transform, "Energy Icon", 0, 0, 30, 30);
+        Make.Image(name.transform, "Card Energy Icon", 0, 0, 30, 30);
         Make.Text(g.transform, "Description", "", 0, -20, 300, 70, 22);
         return g;
-    }
-}
-
-/// <summary>
-/// TEMPORARY, until the battle branch's creature prefabs land: a plain sprite for each creature
-/// that has no prefab yet, so floors can place their monsters. Remove after merging `battle`.
-/// </summary>
-public static class TemporaryCreaturePrefabs
-{
-    public static void Register()
-    {
-        foreach (CreatureBlueprint creature in Creatures.GetInstance().AllCreatures.Values)
-        {
-            string path = "Prefabs/" + creature.prefab;
-            if (!Engine.Prefabs.ContainsKey(path)) Engine.Prefabs[path] = () => { GameObject g = Make.Object(creature.prefab); Make.Sprite(g); return g; };
-        }
     }
 }

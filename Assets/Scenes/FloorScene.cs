@@ -208,17 +208,17 @@ public static class FloorScene
     /// <summary>An opened chest: its gold (child 2), two cards to pick from with a frame (child 6), Confirm and Skip.</summary>
     private static GameObject TreasureCanvas(Camera camera)
     {
-        GameObject canvas = Make.Canvas("Treasure Canvas", camera);
+        GameObject canvas = Make.Canvas("Chest Canvas", camera);
         Make.Collider(canvas, 700, 900);
         TreasureMenu treasure = canvas.AddComponent<TreasureMenu>();
         Transform t = canvas.transform;
-        Make.Text(t, "Treasure Title", "宝箱!", 0, 350, 600, 100, 60);
-        Make.Image(t, "Treasure Gold Icon", -250, 230, 60, 60);
-        Make.Text(t, "Treasure Gold Text", "", 0, 230, 400, 70);
-        Make.Text(t, "Treasure Choose Text", "选择一张卡牌:", 0, 120, 600, 70);
+        Make.Text(t, "Chest Title", "宝箱!", 0, 350, 600, 100, 60);
+        Make.Image(t, "Chest Gold Icon", -250, 230, 60, 60);
+        Make.Text(t, "Chest Gold Text", "", 0, 230, 400, 70);
+        Make.Text(t, "Chest Choose Text", "选择一张卡牌:", 0, 120, 600, 70);
         Make.Button(t, "Confirm Button", "确认", treasure.ConfirmButtonPressed, -160, -330, 280);
         Make.Button(t, "Skip Button", "跳过", treasure.SkipButtonPressed, 160, -330, 280);
-        Make.Image(t, "Treasure Frame", 0, 0, 420, 140);
+        Make.Image(t, "Chest Frame", 0, 0, 420, 140);
         canvas.SetActive(false);
         return canvas;
     }

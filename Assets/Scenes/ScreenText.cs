@@ -10,6 +10,7 @@ public static class ScreenText
     {
         StringBuilder sb = new StringBuilder(Engine.Describe());
         if (Engine.ActiveScene == "Floor") FloorMap(sb, 10);
+        BattleObjects.Describe(sb);
         return sb.ToString();
     }
 

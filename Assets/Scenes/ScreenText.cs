@@ -23,8 +23,9 @@ public static class ScreenText
         if (player == null || !player.floorCamera.activeInHierarchy || LevelStateManager.Instance.Encounters == null || LightingManager.Instance.currentVisibleTiles == null) return;
         Vector2Int p = player.PlayerCurrentCoords;
         Vector3 w = DivineFavor.TilemapUtils.GridCoordsToWorldCoords(p);
-        sb.Append(string.Format(CultureInfo.InvariantCulture, "floor {0}/{1}, player cell {2} {3} at world point {4:0.##} {5:0.##}; cell x y is at world point x+0.5 y+0.5\n",
-            GameManager.Instance.CurrentGameState.CurrentFloor + 1, GameManager.totalFloors, p.x, p.y, w.x, w.y));
+        Camera camera = player.myCam;
+        sb.Append(string.Format(CultureInfo.InvariantCulture, "floor {0}/{1}, player cell {2} {3} at world point {4:0.##} {5:0.##}; cell x y is at world point x+0.5 y+0.5; camera at {6:0.##} {7:0.##}, size {8:0.##}\n",
+            GameManager.Instance.CurrentGameState.CurrentFloor + 1, GameManager.totalFloors, p.x, p.y, w.x, w.y, camera.transform.position.x, camera.transform.position.y, camera.orthographicSize));
         sb.Append("map x ").Append(p.x - radius).Append("..").Append(p.x + radius).Append(" left to right (last digit above), y ").Append(p.y + radius).Append("..").Append(p.y - radius).Append(" top to bottom\n     ");
         for (int x = p.x - radius; x <= p.x + radius; x++) sb.Append(System.Math.Abs(x) % 10);
         sb.Append('\n');

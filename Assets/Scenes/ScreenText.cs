@@ -7,6 +7,7 @@ public static class ScreenText
     public static string Describe()
     {
         StringBuilder sb = new StringBuilder(Engine.Describe());
+        AfterRun.Describe(sb);
         return sb.ToString();
     }
 }

@@ -494,8 +494,9 @@ namespace UnityEngine
             if (engine && v.GetType().IsClass && IsEngineType(v.GetType()))
             {
                 object copy = CloneShallow(v);
-                foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    f.SetValue(copy, CopyValue(f.GetValue(v), map, true));
+                for (Type t = v.GetType(); t != null; t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        f.SetValue(copy, CopyValue(f.GetValue(v), map, true));
                 return copy;
             }
             return v;
@@ -591,10 +592,13 @@ namespace UnityEngine
         /// <summary>The active object with this name, or null.</summary>
         public static GameObject Find(string name) => SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
-        /// <summary>The event system presses the active, interactable Button on the named object; false if there is none.</summary>
+        /// <summary>The event system presses the active, interactable Button on the named object ("NAME#N": the Nth of
+        /// several with that name, as the rows of a list); false if there is none.</summary>
         public static bool Click(string name)
         {
-            Button b = SceneObjects().Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null && x.isActiveAndEnabled && x.interactable);
+            int hash = name.LastIndexOf('#'), n = 1;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash); else n = 1;
+            Button b = SceneObjects().Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<Button>()).Where(x => x != null && x.isActiveAndEnabled && x.interactable).Skip(n - 1).FirstOrDefault();
             if (b == null) return false;
             Safe(() => b.onClick.Invoke());
             Frame();

@@ -234,7 +234,7 @@ public class AfterRunTests : GameTest, IDisposable
         Click("History Button");
         Assert.Equal("History", Engine.ActiveScene);
         Assert.Equal(new[] { last.deathText, first.deathText, "Survived the dungeon" }, Lines("text Text: "));
-        Assert.Equal(new[] { "Hoodlum female", "Sorcerer female", "Crusader male" }, Lines("run #").Select(l => l.Substring(l.IndexOf(": ") + 2)));
+        Assert.Equal(new[] { "Hoodlum female", "Sorcerer female", "Crusader male" }, Lines("image ").Where(l => l.StartsWith("Male: ") || l.StartsWith("Female: ")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
         Assert.Equal("按分数\n排序", TextOf("Sort Button Label"));
         Assert.Matches("^(死亡|被征服|结束|被肢解|被消灭) (残忍|暴力|冷酷|无情) 在层 3$", last.deathText);
 
@@ -246,7 +246,7 @@ public class AfterRunTests : GameTest, IDisposable
         Assert.Equal("等级1 Hoodlum", TextOf("Popup Title"));
         Assert.Equal("3\n50\n2\n60\n114", TextOf("Popup Numbers"));
         Assert.Equal("卡牌:\n" + last.cards, TextOf("Popup Cards"));
-        Assert.Contains("popup avatar: Hoodlum female", Screen);
+        Assert.Contains("image Popup Avatar: Hoodlum female", Screen);
         Click("Close Popup Button", 0.1f);
         Assert.False(Shown("Popup"));
 

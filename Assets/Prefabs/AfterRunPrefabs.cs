@@ -24,7 +24,7 @@ public static class AfterRunPrefabs
             for (int gender = 0; gender < 2; gender++)
             {
                 Image avatar = Make.Image(entry.Avatars[i].transform, gender == 0 ? "Male" : "Female", 0, 0, 80, 80);
-                avatar.sprite = new Sprite { name = (CharacterClass)i + (gender == 0 ? " male" : " female") };
+                avatar.sprite = Make.Picture((CharacterClass)i + (gender == 0 ? " male" : " female"));
                 // The row starts showing avatar 0, gender 0, which SetAvatar hides first.
                 avatar.gameObject.SetActive(i == 0 && gender == 0);
             }

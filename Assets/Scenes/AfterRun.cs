@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.Text;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Shorthands for the scenes after a run (and the older menu and high scores): a camera with its
@@ -39,17 +38,9 @@ public static class AfterRun
         return Make.Rect(viewport.transform, name + " Content", 0, h / 2, w, contentHeight);
     }
 
-    /// <summary>What show adds here: the avatar shown on each past run and on its popup, and how high the credits are.</summary>
+    /// <summary>What show adds here: how high the scrolling credits are.</summary>
     public static void Describe(StringBuilder sb)
     {
-        GameObject runs = GameObject.Find("Runs View Content");
-        int row = 1;
-        if (runs != null)
-            foreach (Transform t in runs.transform)
-                if (t.GetComponent<PastRunEntry>() is PastRunEntry entry)
-                    sb.Append("run #").Append(row++).Append(" avatar: ").Append(entry.Avatars[entry.index].transform.GetChild(entry.gender).GetComponent<Image>().sprite.name).Append('\n');
-        if (GameObject.Find("Popup Avatar") is GameObject popup)
-            sb.Append("popup avatar: ").Append(popup.GetComponent<Image>().sprite?.name).Append('\n');
         if (Engine.ActiveScene == "EndCredits" && GameObject.Find("Credits Text") is GameObject credits)
             sb.Append("credits at y ").Append(credits.transform.position.y.ToString("F2", CultureInfo.InvariantCulture)).Append('\n');
     }

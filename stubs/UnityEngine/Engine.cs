@@ -96,8 +96,9 @@ namespace UnityEngine
             Input.BeginFrame();
             Canvas.PlaceAll();
             RunStarts();
-            foreach (MonoBehaviour b in behaviours.ToList())
-                if (b.started && b.isActiveAndEnabled && !b.m_Destroyed) Call(b, "Update");
+            // A script enabled during this frame's updates gets its first Update next frame, as in Unity.
+            foreach (MonoBehaviour b in behaviours.Where(b => b.started && b.isActiveAndEnabled).ToList())
+                if (b.isActiveAndEnabled && !b.m_Destroyed) Call(b, "Update");
             foreach (Invocation inv in invokes.Where(i => i.at <= time).ToList())
             {
                 invokes.Remove(inv);

@@ -63,9 +63,12 @@ public class FloorTests : GameTest
         .First(c => Functional(c) == null && !Level.Encounters.ContainsKey(c));
 
     [Fact]
-    public void NewRunStartsFloorOneWithRoomsDoorsExitChestsPotsAndSleepingMonsters()
+    public void TallyStartsFloorOneWithRoomsDoorsExitChestsPotsAndSleepingMonsters()
     {
-        NewRun();
+        Load("CharacterSelect", 0.5f);
+        Click("Go Button");
+        Click("Tally Button", 1);
+        Assert.Equal("Floor", Engine.ActiveScene);
         Assert.Equal("1/10", TextOf("Floor Text"));
         Assert.True(Logged("[music] Obsidian (looping)"));
         var cells = Enumerable.Range(-19, 39).SelectMany(x => Enumerable.Range(-19, 39).Select(y => new Vector2Int(x, y))).ToList();
@@ -118,8 +121,9 @@ public class FloorTests : GameTest
         Assert.NotEqual(start, At);
         Assert.NotEqual(target, At);
 
+        Engine.Pinch(0.5f);
         Vector2Int here = At;
-        Vector2Int dark = Enumerable.Range(-8, 17).Select(x => here + new Vector2Int(x, 1)).First(c => !LightingManager.Instance.PlayerCanSee(c));
+        Vector2Int dark = Enumerable.Range(-4, 9).Select(x => here + new Vector2Int(x, 1)).OrderBy(c => System.Math.Abs(c.x - here.x)).First(c => !LightingManager.Instance.PlayerCanSee(c));
         TapCell(dark, 0.5f);
         Assert.Equal(here, At);
         Assert.Null(GameManager.UIIndicatorsTilemap.GetTile(new Vector3Int(dark.x, dark.y, 0)));

@@ -277,8 +277,8 @@ public class FloorGeneration
         // Cleanup must run after all corridors are carved and before doors are registered and
         // drawn. A result of 1 empties the cell and 2 turns it into a wall. Walls whose eight
         // neighbours are all non-empty become empty. Doors without exactly two non-empty
-        // orthogonal neighbours also become empty. Doors with a door at orthogonal index 0 or 2
-        // become walls.
+        // orthogonal neighbours also become empty. A door with a door above it (orthogonal index 0)
+        // becomes a wall, so of two doors stacked in a wall the top one stays.
         GameOfLife.PlayGame(GameManager.FunctionalTilemap, GetMaxBound(), true, new GameOfLife.MutateTileToState(CleanupWallsAndDoors), new GameOfLife.GetNewTileFromState(GetCleanupWallsAndDoorsTiles));
         //Start Making stuff prettier
 
@@ -674,15 +674,11 @@ public class FloorGeneration
             new Vector2Int(coords.x - 1, coords.y - 1)
         };
         List<Vector2Int> emptyAdjacentSquares = new List<Vector2Int>(adjacentSquares.Where(point => GameManager.FunctionalTilemap.GetTile(new Vector3Int(point.x, point.y, 0)) == null && !LevelStateManager.Instance.Encounters.ContainsKey(point)));
-        // If all eight neighbours are taken, the code recurses from each neighbour and picks among
-        // those results, so the returned cell can be two or more steps away.
+        // If all eight neighbours are taken, the search goes on from one of them at random, so the
+        // returned cell can be two or more steps away.
         if (emptyAdjacentSquares.Count == 0)
         {
-            emptyAdjacentSquares = new List<Vector2Int>();
-            foreach (Vector2Int xd in adjacentSquares)
-            {
-                emptyAdjacentSquares.Add(getRandomEmptyPointNextTo(xd));
-            }
+            return getRandomEmptyPointNextTo(adjacentSquares[Random.Range(0, adjacentSquares.Count)]);
         }
         return emptyAdjacentSquares[Random.Range(0, emptyAdjacentSquares.Count)];
     }
@@ -905,7 +901,7 @@ public class FloorGeneration
             {
                 return 1;
             }
-            if (orthogonalNeighbors[0] == FunctionalTileTypes.Instance.DoorTile || orthogonalNeighbors[2] == FunctionalTileTypes.Instance.DoorTile)
+            if (orthogonalNeighbors[0] == FunctionalTileTypes.Instance.DoorTile)
             {
                 return 2;
             }

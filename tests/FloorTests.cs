@@ -101,6 +101,37 @@ public class FloorTests : GameTest
     }
 
     [Fact]
+    public void EveryGeneratedFloorLetsThePlayerReachTheExit()
+    {
+        NewRun();
+        Tile[] passable = { null, Types.DoorTile, Types.BreakableTile, Types.TreasureTile, Types.BuyableItemTile, Types.SignpostTile };
+        for (int i = 0; i < 100; i++)
+        {
+            GameManager.Instance.Clear();
+            GameManager.Instance.CurrentGameState.CurrentFloor = i % 9;
+            FloorGeneration.Instance.GenerateNewFloor();
+            var reached = new HashSet<Vector2Int> { At };
+            var frontier = new Queue<Vector2Int>(reached);
+            while (frontier.Count > 0 && !reached.Any(c => Functional(c) == Types.ExitTile))
+                foreach (Vector2Int next in FloorUtils.Instance.getOrthoAdjacentSquares(frontier.Dequeue()))
+                    if (System.Math.Abs(next.x) <= 19 && System.Math.Abs(next.y) <= 19 && reached.Add(next) && passable.Contains(Functional(next) as Tile)) frontier.Enqueue(next);
+            Assert.Contains(reached, c => Functional(c) == Types.ExitTile);
+        }
+    }
+
+    [Fact]
+    public void AGroupTooBigForItsRoomIsPlacedOnFreeCellsBeyondIt()
+    {
+        OpenGround();
+        for (int x = -1; x <= 4; x++) { Put(new Vector2Int(x, 4), Types.WallTile); Put(new Vector2Int(x, 6), Types.WallTile); }
+        Put(new Vector2Int(-1, 5), Types.WallTile);
+        Put(new Vector2Int(4, 5), Types.WallTile);
+        FloorGeneration.Instance.spawnEncounterInRoom(new MonsterSpawnInfo("马蝇", 6, 6), new Room(new Vector2Int(0, 5), 4, 1));
+        Assert.Equal(6, Level.Encounters.Count);
+        Assert.All(Level.Encounters.Keys, c => Assert.Null(Functional(c)));
+    }
+
+    [Fact]
     public void ATapWalksToASeenTileAndATapWhileWalkingStopsButDarknessDoesNothing()
     {
         NewRun();

@@ -38,7 +38,8 @@ public class GameOfLifeTests : GameTest
         Cleanup(map);
         Assert.Equal(Door, map.GetTile(new Vector3Int(0, 0, 0)));
         Assert.Null(map.GetTile(new Vector3Int(4, 0, 0)));
+        // Of the pair, the lower door (a door above it) walls up and the top one stays.
         Assert.Equal(Wall, map.GetTile(new Vector3Int(-4, -2, 0)));
-        Assert.Equal(Wall, map.GetTile(new Vector3Int(-4, -1, 0)));
+        Assert.Equal(Door, map.GetTile(new Vector3Int(-4, -1, 0)));
     }
 }

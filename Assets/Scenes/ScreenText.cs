@@ -8,6 +8,7 @@ public static class ScreenText
     {
         StringBuilder sb = new StringBuilder(Engine.Describe());
         BattleObjects.Describe(sb);
+        AfterRun.Describe(sb);
         return sb.ToString();
     }
 }

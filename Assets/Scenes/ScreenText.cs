@@ -7,6 +7,7 @@ public static class ScreenText
     public static string Describe()
     {
         StringBuilder sb = new StringBuilder(Engine.Describe());
+        FloorScene.Describe(sb);
         BattleObjects.Describe(sb);
         AfterRun.Describe(sb);
         return sb.ToString();

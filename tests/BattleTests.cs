@@ -1,0 +1,229 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DivineFavor;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Card battles on the Floor: a run starts, a group of monsters is put next to the player the way
+/// the floor holds its encounters, and the player walks into it; cards are dragged, creatures and
+/// cards tapped and the clock tapped as a player does.
+/// </summary>
+public class BattleTests : GameTest, System.IDisposable
+{
+    /// <summary>No script may end in an exception on a battle's path.</summary>
+    public new void Dispose()
+    {
+        string[] exceptions = Engine.Log.Where(l => l.StartsWith("[exception]") || l.StartsWith("[error]")).ToArray();
+        base.Dispose();
+        Assert.Empty(exceptions);
+    }
+
+    private static readonly Vector3 PlayArea = new Vector3(0, -1, 0);
+
+    /// <summary>
+    /// Starts a run as this class with this deck (four cards make a known hand), puts a group of
+    /// these creatures (at this level) on a free cell next to the player and walks into it.
+    /// </summary>
+    private static void Meet(CharacterClass characterClass, string[] deck, int level, params string[] creatures)
+    {
+        GameManager.characterClass = characterClass;
+        Load("Floor", 0.5f);
+        Player.GetInstance().ResetHand(deck);
+        Vector2Int p = PlayerCharacterController.Instance.PlayerCurrentCoords;
+        Vector2Int at = new[] { Vector2Int.up, Vector2Int.down, Vector2Int.left, Vector2Int.right }.Select(d => p + d)
+            .First(c => GameManager.FunctionalTilemap.GetTile(new Vector3Int(c.x, c.y, 0)) == null && !LevelStateManager.Instance.Encounters.ContainsKey(c));
+        var group = new Dictionary<Vector2Int, Encounter>();
+        for (int i = 0; i < creatures.Length; i++)
+        {
+            Vector2Int cell = i == 0 ? at : new Vector2Int(1000 + i, 1000);
+            group[cell] = new Encounter(creatures[i], cell) { level = level, encounterSet = group };
+        }
+        LevelStateManager.Instance.Encounters[at] = group[at];
+        LevelStateManager.Instance.SpawnEncounterPrefab(at, group[at]);
+        Vector3 w = TilemapUtils.GridCoordsToWorldCoords(at);
+        Tap(w.x, w.y);
+    }
+
+    private static void Meet(string[] deck, params string[] creatures)
+    {
+        Meet(CharacterClass.Crusader, deck, 1, creatures);
+        Wait(1.3f);
+    }
+
+    private static List<CreatureCard> Foes => CardManager.Instance.creatureCards;
+
+    private static Vector3 Card(string prefab) => Engine.Find(prefab + "(Clone)").transform.position;
+
+    private static void Play(string prefab, Vector3 to, float thenWait = 0.3f)
+    {
+        Engine.DragWorld(Card(prefab), to);
+        Wait(thenWait);
+    }
+
+    private static void Play(string prefab, CreatureCard target, float thenWait = 0.3f) => Play(prefab, target.obj.transform.position, thenWait);
+
+    /// <summary>The cards in the hand slots, as show lists their colliders.</summary>
+    private static string[] Hand => Screen.Split('\n').Where(l => l.StartsWith("collider ") && l.EndsWith(" -2.70"))
+        .Select(l => l.Substring(9, l.IndexOf("(Clone)") - 9)).ToArray();
+
+    private static int Energy => int.Parse(TextOf("Energy"));
+    private static int Health => int.Parse(TextOf("Current Health"));
+    private static int Armor => int.Parse(TextOf("Armor"));
+
+    [Fact]
+    public void MeetingAGroupStartsABattle()
+    {
+        Meet(CharacterClass.Crusader, new[] { "Sword", "Sword", "Shield", "Flask", "Polish Armor" }, 1, "老鼠", "老鼠", "马蝇");
+        Assert.Equal("准备战斗!", TextOf("Loading Text"));
+        Wait(1.3f);
+
+        Assert.False(Shown("Loading Screen"));
+        Assert.True(CardManager.Instance.gameObject.activeSelf);
+        Assert.Equal(new[] { "老鼠", "老鼠", "马蝇" }, Foes.Select(c => c.name));
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.Equal(CardManager.Instance.creatureCardPositions[i], Foes[i].obj.transform.position);
+            Assert.Equal(1, Foes[i].obj.transform.GetChild(0).GetComponentInChildren<SimpleHealthBar>().targetFill);
+        }
+        Assert.Equal(4, Hand.Length);
+        Assert.Equal("4", TextOf("Energy"));
+        Assert.Equal("25", TextOf("Current Health"));
+        Assert.Equal("25", TextOf("Max Health"));
+        Assert.Equal("0", TextOf("Armor"));
+        Assert.Equal("是时候战斗了!", TextOf("Top Panel Text"));
+        Assert.True(Logged("[analytics] EncounterStarted"));
+    }
+
+    [Fact]
+    public void CardsArePlayedOnCreaturesAndIntoThePlayArea()
+    {
+        Meet(new[] { "Sword", "Shield", "Dagger", "Tower Shield" }, "岩浆巨魔");
+        CreatureCard troll = Foes[0];
+        int health = troll.currentHealth;
+
+        // A targeted card dropped away from any creature goes back.
+        Play("Dagger", PlayArea);
+        Assert.Equal(4, Energy);
+        Assert.Equal("这张卡只能对敌人使用.", TextOf("Top Panel Text"));
+
+        Play("LongSword", troll);
+        Assert.Equal(health - 8, troll.currentHealth);
+        Assert.Contains("你使用了 Sword", TextOf("Top Panel Text"));
+        Assert.Equal(2, Energy);
+        Assert.Equal(4, Hand.Length);
+        Assert.True(troll.getEffectyByName("Strength").magnitude >= 1); // its Enrage
+
+        Play("Shield", PlayArea);
+        Assert.Equal(0, Energy);
+        Assert.Equal(8, Armor); // 6, and the Crusader's 30% more
+
+        // With no energy left a card stays in the hand.
+        Vector3 slot = Card("Dagger");
+        Play("Dagger", troll, 0.5f);
+        Assert.Equal(slot, Card("Dagger"));
+        Assert.StartsWith("能量不足", TextOf("Top Panel Text"));
+        Assert.Equal(health - 8, troll.currentHealth);
+    }
+
+    [Fact]
+    public void TappingACreatureOrACardShowsIt()
+    {
+        Meet(new[] { "Sword", "Shield", "Flask", "Polish Armor" }, "岩浆巨魔");
+        Tap(Foes[0].obj.transform.position.x, Foes[0].obj.transform.position.y, 0.5f);
+        Assert.Equal("岩浆巨魔", TextOf("Creature Name"));
+        Assert.Equal("等级 1", TextOf("Creature Level"));
+        string info = Engine.Find("Creature Info").GetComponent<TMPro.TextMeshProUGUI>().text;
+        Assert.Contains("Enrage (1)", info);
+        Assert.Contains("棒击: 造成 10-16 伤害.", info);
+        Assert.Contains(TextOf("Top Panel Text"), Foes[0].sayings);
+        Click("Close Info Button", 0.1f);
+        Assert.False(Shown("Info Panel"));
+
+        Tap(Card("Flask").x, Card("Flask").y, 0.5f);
+        Assert.Equal("Flask   2", TextOf("Player Card Name"));
+        Assert.Equal("恢复 4 血量. 消耗品. ", TextOf("Player Card Description"));
+    }
+
+    [Fact]
+    public void TheClockEndsTheTurnAndEachCreatureActs()
+    {
+        Meet(new[] { "Sword", "Shield", "Sword", "Tower Shield" }, "老鼠", "马蝇");
+        Play("SquareShield", PlayArea);
+        Assert.Equal(1, Energy);
+        Tap("Clock", 0.5f);
+        Assert.False(Shown("Clock"));
+        Wait(5);
+
+        // Rat and fly bite for 2-4 and 1-3; the 16 armor takes it all.
+        Assert.Equal(25, Health);
+        Assert.InRange(Armor, 9, 13);
+        Assert.Equal(4, Energy);
+        Assert.Equal("你的回合.", TextOf("Top Panel Text"));
+        Assert.True(Shown("Clock"));
+    }
+
+    [Fact]
+    public void WinningABattleGivesGoldAndXpAndReturnsToTheFloor()
+    {
+        Meet(new[] { "Fireball", "Fireball", "Fireball", "Fireball" }, "老鼠", "马蝇");
+        Vector2Int cell = GameManager.Instance.CurrentEncounters.Keys.First();
+        int gold = Player.GetInstance().gold;
+        Play("Fireball", PlayArea);
+        Assert.Equal("胜利!", TextOf("Treasure Title"));
+        int won = int.Parse(TextOf("Treasure Gold").Split(' ')[0]);
+        Assert.InRange(won, 6, 10);
+        Assert.Equal("2 经验", TextOf("Treasure Experience"));
+        Assert.Equal(gold + won, Player.GetInstance().gold);
+        Wait(1);
+
+        Tap(0, 0, 0.5f);
+        Assert.False(CardManager.Instance.gameObject.activeSelf);
+        Assert.True(PlayerCharacterController.Instance.floorCamera.activeSelf);
+        Assert.False(LevelStateManager.Instance.Encounters.ContainsKey(cell));
+        Assert.Equal(2, Player.GetInstance().experience);
+        Assert.Equal(1, Player.GetInstance().level);
+        Assert.Equal(gold + won, Player.GetInstance().gold);
+    }
+
+    [Fact]
+    public void AWinWorthALevelLevelsUp()
+    {
+        Meet(CharacterClass.Crusader, new[] { "Long Bow", "Long Bow", "Long Bow", "Long Bow" }, 4, "马蝇");
+        Wait(1.3f);
+        Play("LongBow", Foes[0], 1.2f);
+        Tap(0, 0, 0.5f);
+        Assert.Equal(2, Player.GetInstance().level);
+        Assert.Equal(0, Player.GetInstance().experience);
+        Assert.Equal("等级 2", TextOf("Level Up Level Text"));
+    }
+
+    [Fact]
+    public void DyingEndsTheRun()
+    {
+        Meet(new[] { "Sword", "Shield", "Flask", "Polish Armor" }, "老鼠");
+        Player.GetInstance().health = 1;
+        Tap("Clock", 3);
+        Assert.Equal("YouDied", Engine.ActiveScene);
+        Assert.False(File.Exists(GameManager.GetSaveFilePath()));
+        Assert.False(PastRun.LoadAllByDate().Single().didWin);
+    }
+
+    [Fact]
+    public void MeetingTheFinalGroupWinsTheRun()
+    {
+        Meet(new[] { "Sword", "Shield", "Flask", "Polish Armor" }, "Card Crusader");
+        Assert.Equal("YouWon", Engine.ActiveScene);
+        Assert.True(PastRun.LoadAllByDate().Single().didWin);
+    }
+
+    [Fact]
+    public void BeatingTheFinalBossUnlocksTheSoothsayer()
+    {
+        Meet(new[] { "Long Bow", "Long Bow", "Long Bow", "Long Bow" }, "亡灵领主");
+        Play("LongBow", Foes[0]);
+        Assert.True(Achievements.Instance().IsUnlocked(CharacterClass.Soothsayer));
+        Assert.Equal(1, PlayerPrefs.GetInt("WonAsCrusader", 0));
+    }
+}

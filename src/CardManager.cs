@@ -1462,8 +1462,8 @@ public class CardManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Every attack card (physical or magic damage) becomes a consumable Paper card. Paper itself
-    /// has a null action, so this needs every slot to hold a card with an action.
+    /// Every attack card (physical or magic damage) becomes a consumable Paper card. Cards with no
+    /// action (Paper itself, a Jade Shard, ...) are no attack and stay.
     /// </summary>
     private void creatureDisarmPlayer()
     {
@@ -1476,7 +1476,7 @@ public class CardManager : MonoBehaviour
 
         for (int i = 0; i < playerHand.Length; i++)
         {
-            if (playerHand[i].action.damageType != DamageType.none)
+            if (playerHand[i].action != null && playerHand[i].action.damageType != DamageType.none)
             {
                 ReplacePlayerCardAt(i, junkCard);
             }
@@ -1499,7 +1499,7 @@ public class CardManager : MonoBehaviour
 
         for (int i = 0; i < playerHand.Length; i++)
         {
-            if (playerHand[i].action.damageType == DamageType.none)
+            if (playerHand[i].action != null && playerHand[i].action.damageType == DamageType.none)
             {
                 ReplacePlayerCardAt(i, junkCard);
             }

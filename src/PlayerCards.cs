@@ -277,6 +277,7 @@ public class PlayerCards
         woundCard.healthCost = 5;
         woundCard.untargeted = true;
         woundCard.consumable = true;
+        woundCard.description = "一道伤口";
         PlayerCard greatsword = new PlayerCard("Spooky Sword", 30, "GhostlyGreatsword", "_SpookySword", 3, new PlayerAttack(18, DamageType.physical));
         greatsword.audioClip = "Sword";
         greatsword.leavesBehindCard = woundCard;

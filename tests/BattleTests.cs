@@ -66,9 +66,9 @@ public class BattleTests : GameTest, System.IDisposable
         Wait(thenWait);
     }
 
-    private static string[] Copies(string card, int n) => Enumerable.Repeat(card, n).ToArray();
-
     private static void Play(string prefab, CreatureCard target, float thenWait = 0.3f) => Play(prefab, target.obj.transform.position, thenWait);
+
+    private static string[] Copies(string card, int n) => Enumerable.Repeat(card, n).ToArray();
 
     /// <summary>The cards in the hand slots, as show lists their colliders.</summary>
     private static string[] Hand => Screen.Split('\n').Where(l => l.StartsWith("collider ") && l.EndsWith(" -2.70"))

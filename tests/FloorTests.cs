@@ -373,6 +373,25 @@ public class FloorTests : GameTest
     }
 
     [Fact]
+    public void TheShopkeepersDeckListScrollsToTheCardsBelowIt()
+    {
+        Vector2Int shopkeeper = ShopFloor(true);
+        Hero.gold = 50;
+        for (int i = 0; i < 8; i++) Hero.deck.originalCards.Add(Hero.deck.library["Sword"].Copy());
+        Hero.deck.originalCards.Add(Hero.deck.library["Magic Missile"].Copy());
+        TapCell(shopkeeper);
+        Tap("Magic Missile");
+        Assert.False(Shown("Remove Frame"));
+        Bounds view = Engine.Find("Remove Deck View").GetComponent<BoxCollider2D>().bounds;
+        float x = view.max.x - view.size.x / 20;
+        Engine.DragWorld(new Vector2(x, view.center.y - view.size.y / 4), new Vector2(x, view.center.y + view.size.y / 4));
+        Tap("Magic Missile");
+        Assert.True(Near("Magic Missile", "Remove Frame"));
+        Click("Remove Yes Button");
+        Assert.DoesNotContain(Hero.deck.originalCards, c => c.name == "Magic Missile");
+    }
+
+    [Fact]
     public void StairsSaveAndGoDownToANewOrTheSavedFloorUpToTheSavedOneAndFloorFiveUnlocksTheViking()
     {
         NewRun();

@@ -33,9 +33,10 @@ public static class AfterRun
     public static GameObject ScrollView(Transform parent, string name, float x, float y, float w, float h, float contentHeight)
     {
         GameObject view = Make.Rect(parent, name, x, y, w, h);
-        view.AddComponent<UnityEngine.UI.ScrollRect>();
         GameObject viewport = Make.Stretch(view.transform, name + " Viewport");
-        return Make.Rect(viewport.transform, name + " Content", 0, h / 2, w, contentHeight);
+        GameObject content = Make.Rect(viewport.transform, name + " Content", 0, h / 2, w, contentHeight);
+        view.AddComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)content.transform;
+        return content;
     }
 
     /// <summary>What show adds here: how high the scrolling credits are.</summary>

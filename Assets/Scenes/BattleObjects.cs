@@ -90,8 +90,8 @@ public static class BattleObjects
         Make.Text(panel, "Creature Level", "", 0, 160);
         Make.Image(panel, "Info Text Background", 0, -250, 900, 700);
         GameObject scroll = Make.Rect(panel, "Info Scroll View", 0, -250, 900, 700);
-        scroll.AddComponent<ScrollRect>();
         Transform content = Make.Stretch(Make.Stretch(scroll.transform, "Viewport").transform, "Content").transform;
+        scroll.AddComponent<ScrollRect>().content = (RectTransform)content;
         Make.Stretch(content, "Creature Info").AddComponent<TMPro.TextMeshProUGUI>();
         Make.Button(panel, "Close Info Button", "关闭", manager.CloseInfoPanel, 0, -650, 300, 100);
         panel.gameObject.SetActive(false);

@@ -128,7 +128,9 @@ public static class FloorScene
         stats.AddComponent<StatsController>();
         // The deck's thumbnails hang from the content's top left corner, one under the other.
         GameObject deck = Make.Rect(panel.transform, "Deck View", 0, -200, 900, 1100);
-        Make.Rect(deck.transform, "Deck Content", -205, 540, 410, 0).AddComponent<DeckDisplayController>();
+        GameObject deckContent = Make.Rect(deck.transform, "Deck Content", -205, 540, 410, 0);
+        deckContent.AddComponent<DeckDisplayController>();
+        deck.AddComponent<ScrollRect>().content = (RectTransform)deckContent.transform;
         panel.SetActive(false);
     }
 
@@ -192,11 +194,11 @@ public static class FloorScene
         Make.Text(header.transform, "Remove Title", "移除一张卡牌?", 0, 50, 900, 60, 44);
         Make.Text(header.transform, "Remove Price Text", "", 0, -10, 900, 50, 36);
         Make.Text(header.transform, "Remove Gold Text", "", 0, -60, 900, 50, 36);
-        // The view shows the middle of the deck list: up to 12 cards fit in it.
+        // The view scrolls the deck list: 12 cards fit in it at a time.
         GameObject view = Make.Rect(dialog.transform, "Remove Deck View", 0, 0, 900, 1500);
-        view.AddComponent<ScrollRect>();
         Make.Collider(view, 900, 1500);
         GameObject content = Make.Stretch(Make.Stretch(view.transform, "Remove Viewport").transform, "Remove Deck Content");
+        view.AddComponent<ScrollRect>().content = (RectTransform)content.transform;
         ChooseFromDeckController chooser = content.AddComponent<ChooseFromDeckController>();
         chooser.parentScrollView = view;
         chooser.frame = Make.Image(content.transform, "Remove Frame", 0, 0, 420, 140).gameObject;

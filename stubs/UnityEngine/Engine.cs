@@ -95,6 +95,7 @@ namespace UnityEngine
 
             Input.BeginFrame();
             Canvas.PlaceAll();
+            ScrollRect.FollowTouch();
             RunStarts();
             // A script enabled during this frame's updates gets its first Update next frame, as in Unity.
             foreach (MonoBehaviour b in behaviours.Where(b => b.started && b.isActiveAndEnabled).ToList())

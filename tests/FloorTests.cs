@@ -468,6 +468,14 @@ public class FloorTests : GameTest
         Wait(0.6f);
         Assert.Equal("NewMenu", Engine.ActiveScene);
         Assert.True(File.Exists(GameManager.GetSaveFilePath()));
+
+        // The floor's new MusicMaker keeps the music off.
+        Wait(0.5f);
+        Engine.Log.Clear();
+        Click("Continue Button", 2);
+        Tap("Settings Icon");
+        Assert.Equal("音乐: 关", TextOf("Music Button Label"));
+        Assert.False(Logged("[music] Obsidian"));
     }
 
     [Fact]

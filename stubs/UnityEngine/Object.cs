@@ -113,7 +113,6 @@ namespace UnityEngine
         /// <summary>The active scene object with this name.</summary>
         public static GameObject Find(string name) => Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
-        public bool CompareTag(string t) => tag == t;
     }
 
     public class Component : Object
@@ -142,13 +141,9 @@ namespace UnityEngine
         internal bool awoken, started, enableCalled;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) =>
-            Engine.StartCoroutine(this, (IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null), methodName);
         /// <summary>Stops only the coroutines that were started by this name, as Unity does.</summary>
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -170,7 +165,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
-        public Transform root => m_Parent == null ? this : m_Parent.root;
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -231,7 +225,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => m_Parent == null ? Engine.roots.IndexOf(gameObject) : m_Parent.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             List<Transform> list = m_Parent?.children;

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public static float time => Engine.time;
         public static float deltaTime => Engine.deltaTime;
-        public static int frameCount => Engine.frameCount;
     }
 
     public class YieldInstruction { }

@@ -21,8 +21,6 @@ namespace UnityEngine.Tilemaps
         private readonly Dictionary<Vector3Int, TileBase> tiles = new Dictionary<Vector3Int, TileBase>();
 
         public TileBase GetTile(Vector3Int position) => tiles.TryGetValue(position, out TileBase t) ? t : null;
-        public T GetTile<T>(Vector3Int position) where T : TileBase => GetTile(position) as T;
-        public bool HasTile(Vector3Int position) => tiles.ContainsKey(position);
 
         public void SetTile(Vector3Int position, TileBase tile)
         {

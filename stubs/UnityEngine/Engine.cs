@@ -184,7 +184,7 @@ namespace UnityEngine
         {
             MethodInfo m = FindMethod(b.GetType(), message);
             if (m == null) return;
-            if (m.ReturnType == typeof(IEnumerator)) Safe(() => StartCoroutine(b, (IEnumerator)m.Invoke(b, null), null));
+            if (m.ReturnType == typeof(IEnumerator)) Safe(() => StartCoroutine(b, (IEnumerator)m.Invoke(b, null)));
             else Safe(() => m.Invoke(b, null));
         }
 
@@ -240,7 +240,7 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
                 {
                     Sleep(b);
-                    StopCoroutines(b, null);
+                    StopCoroutines(b);
                 }
         }
 
@@ -309,7 +309,7 @@ namespace UnityEngine
             if (c is MonoBehaviour b)
             {
                 if (b.gameObject.activeInHierarchy) Sleep(b);
-                StopCoroutines(b, null);
+                StopCoroutines(b);
                 if (b.awoken) Call(b, "OnDestroy");
                 behaviours.Remove(b);
                 pendingStart.Remove(b);
@@ -319,9 +319,9 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- coroutines and Invoke
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine c = new Coroutine { owner = owner, name = name };
+            Coroutine c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             if (!owner.gameObject.activeInHierarchy)
             {
@@ -354,13 +354,12 @@ namespace UnityEngine
             c.done = true;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string name)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines)
-                if (c.owner == (object)owner && (name == null || c.name == name)) c.done = true;
+                if (c.owner == (object)owner) c.done = true;
         }
 
-        internal static void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
 
         internal static void Invoke(MonoBehaviour target, string method, float delay)
         {

@@ -140,9 +140,10 @@ namespace UnityEngine
     {
         internal bool awoken, started, enableCalled;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
-        /// <summary>Stops only the coroutines that were started by this name, as Unity does.</summary>
-        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        /// <summary>Stops only the coroutines that were started by this name, as Unity does; every coroutine here is started
+        /// from an IEnumerator, so none is.</summary>
+        public void StopCoroutine(string methodName) { }
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
     }
 

@@ -169,6 +169,7 @@ public class MainMenuManager : MonoBehaviour
     public void TutorialButtonPressed()
     {
         GameManager.isTutorial = true;
+        GameManager.AttemptLoad = false;
         playMenuWithTutorial.SetActive(false);
         EnableLoadingScreen("加载中...");
         SceneManager.LoadScene("Floor");
@@ -239,6 +240,7 @@ public class MainMenuManager : MonoBehaviour
     {
         // Tells the Floor scene to restore the saved run instead of starting fresh.
         GameManager.AttemptLoad = true;
+        GameManager.isTutorial = false;
         StartCoroutine(LoadAsyncScene("Floor"));
     }
 

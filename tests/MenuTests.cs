@@ -95,6 +95,28 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void ContinueThenTutorialStartsTheTutorialAndTutorialThenContinueTheSavedRun()
+    {
+        Load("Floor", 0.5f);
+        Tap("Settings Icon");
+        Click("Save Exit Button", 1);
+        Click("Continue Button", 1.5f);
+        Tap("Settings Icon");
+        Click("Save Exit Button", 1);
+        Engine.Log.Clear();
+        Click("Play Button", 1);
+        Click("Tutorial Button", 1);
+        Assert.False(Logged("Loading save game from file"));
+        Tap("Settings Icon");
+        Assert.Equal("主菜单", TextOf("Save Exit Button Label"));
+        Click("Save Exit Button", 1);
+        Click("Continue Button", 1.5f);
+        Assert.True(Logged("Loading save game from file"));
+        Tap("Settings Icon");
+        Assert.Equal("保存并退出", TextOf("Save Exit Button Label"));
+    }
+
+    [Fact]
     public void ClassSelectPicksAClassAndAvatarAndTallyStartsTheRun()
     {
         PlayerPrefs.SetInt("IsSorcerorUnlocked", 1);

@@ -126,7 +126,10 @@ public class MenuTests : GameTest
         Assert.False(Shown("Crusader Selected"));
         Click("Go Button");
         Assert.Equal("Sorcerer-1", Engine.Find("Second Avatar Image").GetComponent<Image>().sprite.name);
-        Tap("Second Avatar");
+        // The top of an avatar picks only the avatar.
+        Bounds avatar = Engine.Find("Second Avatar").GetComponent<BoxCollider2D>().bounds;
+        Tap(avatar.center.x, avatar.max.y - 0.05f);
+        Assert.True(Shown("Sorcerer Selected"));
         Assert.Equal(1f, Engine.Find("Second Avatar Image").GetComponent<Image>().color.a);
         Assert.Equal(0.5f, Engine.Find("First Avatar Image").GetComponent<Image>().color.a);
         Click("Tally Button", 1.5f);
@@ -134,6 +137,8 @@ public class MenuTests : GameTest
         Assert.Equal(1, GameManager.characterAvatar);
         Assert.False(GameManager.AttemptLoad);
         Assert.True(Logged("[scene] Floor"));
+        Tap("Player Icon");
+        Assert.Equal("Sorcerer-1", Engine.Find("Avatar").GetComponent<Image>().sprite.name);
     }
 
     [Fact]

@@ -13,18 +13,22 @@ public static class FloorPrefabs
     {
         foreach (CharacterClass characterClass in Enum.GetValues(typeof(CharacterClass)))
             for (int avatar = 0; avatar < 2; avatar++)
-                Engine.Prefabs["Characters/" + characterClass + "-" + avatar] = () => Figure("Avatar");
+            {
+                string file = characterClass + "-" + avatar;
+                Engine.Prefabs["Characters/" + file] = () => Figure("Avatar", file);
+            }
         Engine.Prefabs["Prefabs/Shopkeeper"] = () => Figure("Shopkeeper");
         Engine.Prefabs["Prefabs/awoken_symbol2"] = () => Figure("Awoken Symbol");
         Engine.Prefabs["Prefabs/WorldText"] = WorldText;
         Engine.Prefabs["Deck/NameDescription"] = NameDescription;
     }
 
-    /// <summary>A figure standing on the floor: a sprite that the code can move.</summary>
-    private static GameObject Figure(string name)
+    /// <summary>A figure standing on the floor: a sprite that the code can move (with its own picture when named).</summary>
+    private static GameObject Figure(string name, string picture = null)
     {
         GameObject g = Make.Object(name);
-        Make.Sprite(g);
+        SpriteRenderer sprite = Make.Sprite(g);
+        if (picture != null) sprite.sprite = Make.Picture(picture);
         g.AddComponent<Rigidbody2D>();
         return g;
     }

@@ -34,13 +34,14 @@ public static class CharacterSelectScene
         selector.goButton = Make.Button(c, "Go Button", "出发", selector.GoButtonPressed, 260, -700, 400).gameObject;
         Make.Button(c, "Back Button", "返回", selector.BackButtonPressed, -260, -700, 400);
 
-        selector.popup = Make.Image(c, "Avatar Popup", 0, -500, 1000, 760).gameObject;
+        // The popup lies below the classes, so no tap on it reaches a class's collider.
+        selector.popup = Make.Image(c, "Avatar Popup", 0, -700, 1000, 500).gameObject;
         Transform popup = selector.popup.transform;
-        Make.Text(popup, "Avatar Popup Text", "选择你的形象", 0, 300, 900, 100);
+        Make.Text(popup, "Avatar Popup Text", "选择你的形象", 0, 200, 700, 80);
         selector.firstAvatar = Avatar(popup, "First Avatar", -220);
         selector.secondAvatar = Avatar(popup, "Second Avatar", 220);
-        Make.Button(popup, "Tally Button", "出发!", selector.TallyButtonPressed, 0, -290, 400, 120);
-        Make.Button(popup, "Close Popup Button", "关闭", selector.ClosePopupButtonPressed, 380, 300, 200, 100);
+        Make.Button(popup, "Tally Button", "出发!", selector.TallyButtonPressed, 0, -185, 400, 100);
+        Make.Button(popup, "Close Popup Button", "关闭", selector.ClosePopupButtonPressed, 400, 200, 160, 80);
         selector.popup.SetActive(false);
 
         selector.loadingScreen = NewMenuScene.LoadingScreen(c);
@@ -49,9 +50,9 @@ public static class CharacterSelectScene
     /// <summary>An avatar choice: a collider over a child Image that shows the class's avatar.</summary>
     private static GameObject Avatar(Transform popup, string name, float x)
     {
-        GameObject avatar = Make.Rect(popup, name, x, 20, 300, 300);
-        Make.Collider(avatar, 300, 300);
-        Make.Image(avatar.transform, name + " Image", 0, 0, 300, 300);
+        GameObject avatar = Make.Rect(popup, name, x, 10, 240, 240);
+        Make.Collider(avatar, 240, 240);
+        Make.Image(avatar.transform, name + " Image", 0, 0, 240, 240);
         return avatar;
     }
 }

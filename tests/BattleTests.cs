@@ -143,7 +143,10 @@ public class BattleTests : GameTest, System.IDisposable
     [Fact]
     public void TappingACreatureOrACardShowsIt()
     {
-        Meet(new[] { "Sword", "Shield", "Flask", "Polish Armor" }, "岩浆巨魔");
+        Meet(new[] { "Sword", "Headbutt", "Flask", "Polish Armor" }, "岩浆巨魔");
+        // A card that costs energy and health shows both.
+        Assert.Equal("3", TextOf("Headbutt Cost"));
+        Assert.Equal("5", TextOf("Headbutt Health Cost"));
         Tap(Foes[0].obj.transform.position.x, Foes[0].obj.transform.position.y, 0.5f);
         Assert.Equal("岩浆巨魔", TextOf("Creature Name"));
         Assert.Equal("等级 1", TextOf("Creature Level"));

@@ -10,8 +10,8 @@ using UnityEngine.UI;
 /// </summary>
 public static class BattlePrefabs
 {
-    /// <summary>Cards made outside the card library, by creatures and by CardManager; "*" where the card costs health.</summary>
-    private const string OtherCards = "PaperCard JadeShard DiseasedBite* BlackHole* BlueGooCard RockPileCard GreenGooCard BurnCard*";
+    /// <summary>Cards made outside the card library, by creatures and by CardManager; "*" where the card costs health alone, "+" where it costs energy and health.</summary>
+    private const string OtherCards = "PaperCard JadeShard DiseasedBite+ BlackHole* BlueGooCard RockPileCard GreenGooCard BurnCard+";
     private const string EffectIcons = "EffectIcon02 EffectIcon04 EffectIcon05 EffectIcon06 EffectIcon08 EffectIcon09 EffectIcon10 EffectIcon12 EffectIcon13";
     private const string VisualEffects = "Fire Poison DispelMagic Plague";
 
@@ -20,13 +20,17 @@ public static class BattlePrefabs
 
     public static void Register()
     {
-        // Card prefab name to whether a card of that prefab costs health.
-        Dictionary<string, bool> cards = OtherCards.Split(' ').ToDictionary(n => n.TrimEnd('*'), n => n.EndsWith("*"));
+        // Card prefab name to whether a card of that prefab costs health; the prefabs whose cards cost energy and health.
+        Dictionary<string, bool> cards = OtherCards.Split(' ').ToDictionary(n => n.TrimEnd('*', '+'), n => n.EndsWith("*") || n.EndsWith("+"));
+        HashSet<string> costsBoth = new HashSet<string>(OtherCards.Split(' ').Where(n => n.EndsWith("+")).Select(n => n.TrimEnd('+')));
         List<PlayerCard> library = new PlayerCards().library.Values.ToList();
         foreach (PlayerCard c in library.Concat(library.Select(c => c.leavesBehindCard).Where(c => c != null)))
+        {
             cards[c.prefab] = c.healthCost > 0 || cards.TryGetValue(c.prefab, out bool h) && h;
+            if (c.healthCost > 0 && c._energyCost > 0) costsBoth.Add(c.prefab);
+        }
         foreach (var card in cards)
-            Engine.Prefabs["Cards/" + card.Key] = () => Card(card.Key, card.Value);
+            Engine.Prefabs["Cards/" + card.Key] = () => Card(card.Key, card.Value, costsBoth.Contains(card.Key));
 
         foreach (string creature in new Creatures().AllCreatures.Values.Select(b => b.prefab).Distinct())
             Engine.Prefabs["Prefabs/" + creature] = () => Creature(creature);
@@ -42,10 +46,11 @@ public static class BattlePrefabs
 
     /// <summary>
     /// A card: its background; child 0 the icon; child 1 the cost canvas, whose child 1 is the cost
-    /// text (the health cost, tagged HealthCostText, on a card that costs health); child 2 the
+    /// text (the health cost, tagged HealthCostText, on a card that costs health alone; on a card
+    /// that costs energy and health, the energy cost, with the health cost as child 2); child 2 the
     /// crumble particles; child 3 the crumble, shown while a used-up card fades.
     /// </summary>
-    private static GameObject Card(string prefab, bool costsHealth)
+    private static GameObject Card(string prefab, bool costsHealth, bool costsEnergyAndHealth)
     {
         GameObject card = Make.Object(prefab);
         Make.Sprite(card);
@@ -53,9 +58,11 @@ public static class BattlePrefabs
         Make.Sprite(Make.Object("Icon", card.transform));
         GameObject canvas = Make.Rect(card.transform, "Cost Canvas", -0.4f, 0.6f, 40, 40);
         canvas.transform.localScale = Vector3.one / 100;
-        Make.Image(canvas.transform, costsHealth ? "Health Icon" : "Energy Icon", 0, 0, 40, 40);
-        Text cost = Make.Text(canvas.transform, prefab + (costsHealth ? " Health Cost" : " Cost"), "", 0, 0, 40, 40, 30);
-        if (costsHealth) cost.tag = "HealthCostText";
+        bool costsHealthAlone = costsHealth && !costsEnergyAndHealth;
+        Make.Image(canvas.transform, costsHealthAlone ? "Health Icon" : "Energy Icon", 0, 0, 40, 40);
+        Text cost = Make.Text(canvas.transform, prefab + (costsHealthAlone ? " Health Cost" : " Cost"), "", 0, 0, 40, 40, 30);
+        if (costsHealthAlone) cost.tag = "HealthCostText";
+        if (costsEnergyAndHealth) Make.Text(canvas.transform, prefab + " Health Cost", "", 0, -40, 40, 40, 30).tag = "HealthCostText";
         Make.Object<ParticleSystem>("Particles", card.transform);
         Make.Object<ParticleSystem>("Crumble", card.transform).gameObject.SetActive(false);
         return card;

@@ -154,7 +154,8 @@ public class FloorTests : GameTest
 
         Engine.Pinch(0.5f);
         Vector2Int here = At;
-        Vector2Int dark = Enumerable.Range(-4, 9).Select(x => here + new Vector2Int(x, 1)).OrderBy(c => System.Math.Abs(c.x - here.x)).First(c => !LightingManager.Instance.PlayerCanSee(c));
+        Vector2Int dark = Enumerable.Range(-8, 17).SelectMany(x => Enumerable.Range(-8, 17).Select(y => here + new Vector2Int(x, y)))
+            .OrderBy(c => System.Math.Abs(c.x - here.x) + System.Math.Abs(c.y - here.y)).First(c => !LightingManager.Instance.PlayerCanSee(c) && Functional(c) == null && FloorUtils.Instance.FindPath(here, c).Count > 0);
         TapCell(dark, 0.5f);
         Assert.Equal(here, At);
         Assert.Null(GameManager.UIIndicatorsTilemap.GetTile(new Vector3Int(dark.x, dark.y, 0)));

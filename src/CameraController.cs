@@ -31,7 +31,7 @@ public class CameraController : MonoBehaviour
             // timer.
             lastTimeActive = DateTimeOffset.Now;
             StopCoroutine("BackToPlayer");
-            StartCoroutine(BackToPlayer());
+            StartCoroutine("BackToPlayer");
         }
     }
 

@@ -586,8 +586,8 @@ public class CardManager : MonoBehaviour
         decrementEffectsRemainingDuration();
 
         // creatureCards.Count is read again each pass because creatures can be removed or summoned
-        // during the loop.
-        for (int i = 0; i < creatureCards.Count; i++)
+        // during the loop. A creature that kills the player ends the loop.
+        for (int i = 0; i < creatureCards.Count && player.health > 0; i++)
         {
             //Check if the creature has been stunned or something by a start of turn effect
             bool skipThisTurn = false;
@@ -1596,9 +1596,8 @@ public class CardManager : MonoBehaviour
 
         destroyList.Clear();
 
-        // This can run more than once after the last creature dies, and each call starts another
-        // EndEncounter.
-        if (creatureCards.Count == 0)
+        // Only the call that removes the last creature starts EndEncounter.
+        if (toReturn && creatureCards.Count == 0)
         {
             StartCoroutine(EndEncounter());
         }

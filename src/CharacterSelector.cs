@@ -80,7 +80,7 @@ public class CharacterSelector : MonoBehaviour {
     // same z coordinate for all characters
     pos.z = characters[0].transform.position.z;
     for (int i = 0; i < characterColliders.Length; i++) {
-      if (characterColliders[i].bounds.Contains(pos)) {
+      if (!popup.activeSelf && characterColliders[i].bounds.Contains(pos)) {
         Deselect(characters[activeCharacterIndex]);
         activeCharacterIndex = i;
         Select(characters[activeCharacterIndex]);

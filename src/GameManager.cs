@@ -501,7 +501,6 @@ public class GameManager : MonoBehaviour
 
 	public void GoDownOneFloor()
 	{
-		AnalyticsEvent.LevelComplete(Instance.CurrentGameState.CurrentFloor);
 		LevelStateManager.Instance.RemoveCurrentCrosshair(); // don't want to go down the stairs if we're somewhere else.
 		StartCoroutine(goDownOneFloorCoroutine());
 	}
@@ -590,9 +589,10 @@ public class GameManager : MonoBehaviour
 	public Floor LoadFromFile()
 	{
 		BinaryFormatter bf = getFormatter();
-		FileStream file = File.Open(GetSaveFilePath(), FileMode.Open);
-		CurrentGameState = (SaveGame)bf.Deserialize(file);
-		file.Close();
+		using (FileStream file = File.Open(GetSaveFilePath(), FileMode.Open))
+		{
+			CurrentGameState = (SaveGame)bf.Deserialize(file);
+		}
 		return CurrentGameState.Floors[CurrentGameState.CurrentFloor];
 	}
 }

@@ -23,11 +23,13 @@ public class MenuManager : MonoBehaviour
 
     public void NewRunButtonTapped()
     {
+        CancelInvoke("NewGame");
         Invoke("NewGame", 0.25f);
     }
 
     public void ContinueButtonTapped()
     {
+        CancelInvoke("LoadGame");
         Invoke("LoadGame", 0.25f);
     }
 

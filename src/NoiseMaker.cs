@@ -202,6 +202,7 @@ public class NoiseMaker : MonoBehaviour {
             }
 
             efxSource.volume = 1.0f;
+            efxSource.pitch = 1.0f;
             efxSource.PlayOneShot(soundClip);
         }
         else{
@@ -253,6 +254,7 @@ public class NoiseMaker : MonoBehaviour {
         AudioClip audio = soundList[Random.Range(0, soundList.Count)];
         if (audio != null) {
             efxSource.volume = 1.0f;
+            efxSource.pitch = 1.0f;
             efxSource.PlayOneShot(audio);
         }
     }
@@ -261,6 +263,7 @@ public class NoiseMaker : MonoBehaviour {
         if (isMuted) { return; }
 
         efxSource.volume = 1.0f;
+        efxSource.pitch = 1.0f;
         // Every clip under SoundFX/rpg/MagicElixir is in this list, including the ones also
         // registered by name, such as Potion and Summon.
         efxSource.PlayOneShot(magicSounds[Random.Range(0, magicSounds.Count)]);
@@ -270,6 +273,7 @@ public class NoiseMaker : MonoBehaviour {
         if (isMuted) { return; }
 
         efxSource.volume = 1.0f;
+        efxSource.pitch = 1.0f;
         AudioClip sound;
         // characterAvatar 0 selects playerReactionSounds; any other value selects the Female bank.
         if (Player.GetInstance().characterAvatar == 0){
@@ -285,6 +289,7 @@ public class NoiseMaker : MonoBehaviour {
         if (isMuted) { return; }
 
         efxSource.volume = 1.0f;
+        efxSource.pitch = 1.0f;
         efxSource.PlayOneShot(monsterReactionSounds[Random.Range(0, monsterReactionSounds.Length)]);
     }
 

@@ -68,8 +68,8 @@ public class PlayerCard
 				// X-cost cards cost all the energy left, or 0 if no player exists.
 				return getEffectivePlayerEnergy();
 			} else if (this.isBow && Player.isInitialized() && Player.GetInstance().characterClass == CharacterClass.Nomad) {
-				// The Nomad pays one less for bows; a base cost of 0 would give -1.
-				return this._energyCost - 1;
+				// The Nomad pays one less for bows, but never below 0.
+				return Math.Max(this._energyCost - 1, 0);
 			} else {
 				return this._energyCost;
 			}

@@ -50,6 +50,7 @@ public class PlayerCharacterController : MonoBehaviour
 
 	private List<Vector2Int> remainingPath;
 	private bool characterMoving;
+	private bool walkingPath;
 	private bool breakingPot;
 
 	private BoxCollider2D playerIconCollider;
@@ -322,7 +323,8 @@ public class PlayerCharacterController : MonoBehaviour
 
 		remainingPath = FloorUtils.Instance.FindPath(PlayerCurrentCoords, coords);
 		characterMoving = true;
-		StartCoroutine(moveCharacterAlongPath());
+		// A walk that was stopped but is still finishing its step goes on along the new path.
+		if (!walkingPath) StartCoroutine(moveCharacterAlongPath());
 	}
 
 	public void StopCharacterMoving()
@@ -340,6 +342,7 @@ public class PlayerCharacterController : MonoBehaviour
 
 	private IEnumerator moveCharacterAlongPath()
 	{
+		walkingPath = true;
 		// An empty path means the tap was on the current tile: it still costs a monster turn, and
 		// standing on a shop item reopens its dialog.
 		if (remainingPath.Count == 0)
@@ -352,7 +355,8 @@ public class PlayerCharacterController : MonoBehaviour
 			}
 		}
 
-		// Clearing characterMoving from a tap ends the loop after the current step.
+		// Clearing characterMoving from a tap ends the loop after the current step, unless a new
+		// destination was tapped meanwhile.
 		while (remainingPath.Count > 0 && characterMoving)
 		{
 			Vector2Int coords = remainingPath.First();
@@ -388,7 +392,6 @@ public class PlayerCharacterController : MonoBehaviour
 					GameManager.DoorsTilemap.SetTile(new Vector3Int(coords.x, coords.y, 0), FurnitureTileTypes.Instance.DoorOpenTile);
 					door.open = true;
 				}
-				Tracker.GetInstance().IncrementTilesWalked();
 				yield return moveCharacterNoCheck(coords);
 			}
 			else if (destTile == FunctionalTileTypes.Instance.EntranceTile)
@@ -443,6 +446,7 @@ public class PlayerCharacterController : MonoBehaviour
 			}
 		}
 		StopCharacterMoving();
+		walkingPath = false;
 	}
 
 	private IEnumerator getTreasure(Vector2Int coords)

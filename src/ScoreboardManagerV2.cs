@@ -26,7 +26,8 @@ public class ScoreboardManagerV2 : MonoBehaviour {
 
     public void CharacterClassClicked(int characterClass) {
         // The request yields before returning, so the loading text below is set before any result
-        // arrives.
+        // arrives. A request still out for another class is dropped.
+        StopAllCoroutines();
         StartCoroutine(LoadHighScores(characterClass));
         ClassScreen.SetActive(false);
         ScoresScreen.SetActive(true);

@@ -218,7 +218,7 @@ namespace UnityEngine
         public bool loop;
         public bool isPlaying { get; private set; }
 
-        public void PlayOneShot(AudioClip clip) => Engine.Write("[sound] " + (clip == null ? "(none)" : clip.name));
+        public void PlayOneShot(AudioClip clip) => Engine.Write("[sound] " + (clip == null ? "(none)" : clip.name) + (pitch == 1 ? "" : " at pitch " + pitch.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)));
         public void Play()
         {
             isPlaying = clip != null;

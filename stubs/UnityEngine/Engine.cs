@@ -184,7 +184,7 @@ namespace UnityEngine
         {
             MethodInfo m = FindMethod(b.GetType(), message);
             if (m == null) return;
-            if (m.ReturnType == typeof(IEnumerator)) Safe(() => StartCoroutine(b, (IEnumerator)m.Invoke(b, null)));
+            if (m.ReturnType == typeof(IEnumerator)) Safe(() => StartCoroutine(b, (IEnumerator)m.Invoke(b, null), null));
             else Safe(() => m.Invoke(b, null));
         }
 
@@ -240,7 +240,7 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
                 {
                     Sleep(b);
-                    StopCoroutines(b);
+                    StopCoroutines(b, null);
                 }
         }
 
@@ -309,7 +309,7 @@ namespace UnityEngine
             if (c is MonoBehaviour b)
             {
                 if (b.gameObject.activeInHierarchy) Sleep(b);
-                StopCoroutines(b);
+                StopCoroutines(b, null);
                 if (b.awoken) Call(b, "OnDestroy");
                 behaviours.Remove(b);
                 pendingStart.Remove(b);
@@ -319,9 +319,9 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- coroutines and Invoke
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
         {
-            Coroutine c = new Coroutine { owner = owner };
+            Coroutine c = new Coroutine { owner = owner, name = name };
             c.stack.Push(routine);
             if (!owner.gameObject.activeInHierarchy)
             {
@@ -354,10 +354,10 @@ namespace UnityEngine
             c.done = true;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
+        internal static void StopCoroutines(MonoBehaviour owner, string name)
         {
             foreach (Coroutine c in coroutines)
-                if (c.owner == (object)owner) c.done = true;
+                if (c.owner == (object)owner && (name == null || c.name == name)) c.done = true;
         }
 
 
@@ -366,6 +366,8 @@ namespace UnityEngine
             if (FindMethod(target.GetType(), method) == null) { Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + method + " couldn't be called."); return; }
             invokes.Add(new Invocation { target = target, method = method, at = time + delay });
         }
+
+        internal static void CancelInvoke(MonoBehaviour target, string method) => invokes.RemoveAll(i => i.target == (object)target && i.method == method);
 
         // ---------------------------------------------------------------- assets and Instantiate
 

@@ -140,11 +140,13 @@ namespace UnityEngine
     {
         internal bool awoken, started, enableCalled;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        /// <summary>Stops only the coroutines that were started by this name, as Unity does; every coroutine here is started
-        /// from an IEnumerator, so none is.</summary>
-        public void StopCoroutine(string methodName) { }
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this, (IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null), methodName);
+        /// <summary>Stops only the coroutines that were started by this name, as Unity does.</summary>
+        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
     }
 
     public class Transform : Component, IEnumerable

@@ -159,6 +159,17 @@ public class FloorTests : GameTest
         TapCell(dark, 0.5f);
         Assert.Equal(here, At);
         Assert.Null(GameManager.UIIndicatorsTilemap.GetTile(new Vector3Int(dark.x, dark.y, 0)));
+
+        // A stop tap, then a new destination while the step under way still runs: that step ends first, then the walk goes on.
+        Vector2Int goal = FloorUtils.Instance.FindPath(here, start).Count > FloorUtils.Instance.FindPath(here, target).Count ? start : target;
+        Controller.FloorMoveSpeed = 30;
+        TapCell(goal, 0.1f);
+        TapCell(goal, 0.1f);
+        Vector2Int step = At;
+        TapCell(goal, 0);
+        Assert.Equal(step, At);
+        Wait(2.5f);
+        Assert.Equal(goal, At);
     }
 
     [Fact]
@@ -273,6 +284,8 @@ public class FloorTests : GameTest
             Assert.Equal(Origin, At);
         }
         Assert.True(Logged("[sound] pot_"));
+        // The coins after the steps sound at normal pitch.
+        Assert.Contains("[sound] handleCoins", Engine.Log);
         Assert.Equal(1, Hero.gold);
         Assert.Equal("+1 金币! <sprite=1>", Engine.Find("WorldText(Clone)").GetComponent<TMPro.TextMeshProUGUI>().text);
     }
@@ -493,6 +506,14 @@ public class FloorTests : GameTest
         Vector3 home = camera.transform.position;
         Engine.DragWorld(home, home + new Vector3(2, 0, 0));
         Assert.True(camera.transform.position.x < home.x - 1);
+        Wait(5);
+        Assert.Equal(home.x, camera.transform.position.x, 1);
+
+        // Touches in quick succession start one glide back, not one each.
+        Engine.DragWorld(home, home + new Vector3(2, 0, 0));
+        Vector3 player = Controller.playerCharacterObject.transform.position;
+        Engine.TapWorld(player);
+        Engine.TapWorld(player);
         Wait(5);
         Assert.Equal(home.x, camera.transform.position.x, 1);
     }

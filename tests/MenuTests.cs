@@ -132,6 +132,8 @@ public class MenuTests : GameTest
         Assert.True(Shown("Sorcerer Selected"));
         Assert.Equal(1f, Engine.Find("Second Avatar Image").GetComponent<Image>().color.a);
         Assert.Equal(0.5f, Engine.Find("First Avatar Image").GetComponent<Image>().color.a);
+        // While the avatars show, a tap on a class changes nothing.
+        Tap("Viking");
         Click("Tally Button", 1.5f);
         Assert.Equal(CharacterClass.Sorcerer, GameManager.characterClass);
         Assert.Equal(1, GameManager.characterAvatar);

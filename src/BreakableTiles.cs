@@ -14,7 +14,6 @@ public class BreakableTiles
         // Every Tile asset under a Resources folder at "Tiles/Breakable" becomes a candidate; an
         // empty folder leaves the list empty.
         Tile[] loadedTiles = Resources.LoadAll<Tile>("Tiles/Breakable");
-        List<string> temp = new List<string>();
         foreach(Tile t in loadedTiles)
         {
             UnbrokenTiles.Add(t);

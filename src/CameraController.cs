@@ -92,7 +92,6 @@ public class CameraController : MonoBehaviour
 
     public void Translate(Vector3 delta)
     {
-        var mag = delta.magnitude;
         delta.Scale(Vector2.one * mouseSensitivity);
         myCam.transform.Translate(delta);
     }

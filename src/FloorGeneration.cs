@@ -161,8 +161,8 @@ public class FloorGeneration
         {
             for (int col = -SIZE; col <= SIZE; col++)
             {
-                Vector3Int ttile = new Vector3Int(row, col, 0);
-                GameManager.FunctionalTilemap.SetTile(ttile, FunctionalTileTypes.Instance.WallTile);
+                Vector3Int cell = new Vector3Int(row, col, 0);
+                GameManager.FunctionalTilemap.SetTile(cell, FunctionalTileTypes.Instance.WallTile);
             }
         }
     }
@@ -195,7 +195,7 @@ public class FloorGeneration
         {
             // Rooms are added in direction order 0..6, and carveCorridorsInOrder and
             // addTutorialContent depend on that index order.
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < NumTutorialRooms; i++)
             {
                 generateRoomAt(parseDirectionInt(i));
             }
@@ -297,7 +297,7 @@ public class FloorGeneration
         {
             for (int y = -SIZE; y <= SIZE; y++)
             {
-                Vector3Int ttile = new Vector3Int(x, y, 0);
+                Vector3Int cell = new Vector3Int(x, y, 0);
                 if (doFloorGameOfLife())
                 {
                     // With two floor tiles, about 45% start as FloorTiles[1] and the smoothing
@@ -305,30 +305,30 @@ public class FloorGeneration
                     // rest are spread evenly over the other tiles.
                     if (Random.Range(0f, 1f) < 0.45f)
                     {
-                        GameManager.FloorTilemap.SetTile(ttile, currTileSet.FloorTiles[1]);
+                        GameManager.FloorTilemap.SetTile(cell, currTileSet.FloorTiles[1]);
                     }
                     else
                     {
-                        GameManager.FloorTilemap.SetTile(ttile, currTileSet.FloorTiles[0]);
+                        GameManager.FloorTilemap.SetTile(cell, currTileSet.FloorTiles[0]);
                     }
                 }
                 else if (Random.Range(0f, 1f) < 0.7f)
                 {
-                    GameManager.FloorTilemap.SetTile(ttile, currTileSet.FloorTiles[0]);
+                    GameManager.FloorTilemap.SetTile(cell, currTileSet.FloorTiles[0]);
                 }
                 else
                 {
-                    GameManager.FloorTilemap.SetTile(ttile, currTileSet.FloorTiles[Random.Range(1, currTileSet.FloorTiles.Count)]);
+                    GameManager.FloorTilemap.SetTile(cell, currTileSet.FloorTiles[Random.Range(1, currTileSet.FloorTiles.Count)]);
                 }
 
-                TileBase cosmeticT = GameManager.FunctionalTilemap.GetTile(ttile);
-                if(cosmeticT == FunctionalTileTypes.Instance.WallTile)
+                TileBase functionalTile = GameManager.FunctionalTilemap.GetTile(cell);
+                if(functionalTile == FunctionalTileTypes.Instance.WallTile)
                 {
-                    GameManager.WallsTilemap.SetTile(ttile, currTileSet.WallTile);
+                    GameManager.WallsTilemap.SetTile(cell, currTileSet.WallTile);
                 }
-                else if(cosmeticT == FunctionalTileTypes.Instance.DoorTile)
+                else if(functionalTile == FunctionalTileTypes.Instance.DoorTile)
                 {
-                    GameManager.DoorsTilemap.SetTile(ttile, DoorTile);
+                    GameManager.DoorsTilemap.SetTile(cell, DoorTile);
                 }
             }
         }
@@ -463,8 +463,8 @@ public class FloorGeneration
 
         // Items go on the edge ring and the ring one step inside. A 4x4 room gives 15 + 8 = 23
         // cells for 12 items, and neither ring touches the centre where the shopkeeper stands.
-        var validSpacesToPlaceItems1 = getPlacesNSpacesFromWalls(room, 0);
-        validSpacesToPlaceItems1.UnionWith(getPlacesNSpacesFromWalls(room, 1));
+        var validSpacesToPlaceItems = getPlacesNSpacesFromWalls(room, 0);
+        validSpacesToPlaceItems.UnionWith(getPlacesNSpacesFromWalls(room, 1));
 
 
         var itemsToAdd = new HashSet<string>(new List<string>() { "Health Potion" });
@@ -477,11 +477,11 @@ public class FloorGeneration
         }
         foreach (var card in itemsToAdd)
         {
-            var place = Random.Range(0, validSpacesToPlaceItems1.Count);
-            var placeV2 = validSpacesToPlaceItems1.ElementAt(place);
-            validSpacesToPlaceItems1.Remove(placeV2);
+            var place = Random.Range(0, validSpacesToPlaceItems.Count);
+            var placeV2 = validSpacesToPlaceItems.ElementAt(place);
+            validSpacesToPlaceItems.Remove(placeV2);
             placeBuyableItem(card, placeV2);
-            if (validSpacesToPlaceItems1.Count == 0)
+            if (validSpacesToPlaceItems.Count == 0)
             {
                 Debug.LogError("Ran out of spaces to place items. Remaining: " + itemsToAdd);
                 break;
@@ -500,8 +500,8 @@ public class FloorGeneration
         {
             for (int col = room.bottomLeft.y; col <= room.bottomLeft.y + room.height; col++)
             {
-                Vector3Int ttile = new Vector3Int(row, col, 0);
-                GameManager.FloorTilemap.SetTile(ttile, shopFloors[Random.Range(0, shopFloors.Count)]);
+                Vector3Int cell = new Vector3Int(row, col, 0);
+                GameManager.FloorTilemap.SetTile(cell, shopFloors[Random.Range(0, shopFloors.Count)]);
             }
         }
     }
@@ -699,7 +699,7 @@ public class FloorGeneration
                 originalTile = i;
             }
         }
-        bool isNull = originalTile != 0;
+        bool isAlive = originalTile != 0;
         int numOpenNeighbors = 0;
         foreach (TileBase t in allNeighbors)
         {
@@ -708,7 +708,7 @@ public class FloorGeneration
                 numOpenNeighbors++;
             }
         }
-        if (isNull)
+        if (isAlive)
         {
             if (numOpenNeighbors < 2)
             {
@@ -788,8 +788,8 @@ public class FloorGeneration
         {
             for (int col = newRoom.bottomLeft.y; col <= newRoom.bottomLeft.y + newRoom.height; col++)
             {
-                Vector3Int ttile = new Vector3Int(row, col, 0);
-                GameManager.FunctionalTilemap.SetTile(ttile, null);
+                Vector3Int cell = new Vector3Int(row, col, 0);
+                GameManager.FunctionalTilemap.SetTile(cell, null);
             }
         }
         rooms.Add(newRoom);
@@ -875,9 +875,9 @@ public class FloorGeneration
         if (tile == FunctionalTileTypes.Instance.WallTile)
         {
             int count = 0;
-            foreach (TileBase ttile in allNeighbors)
+            foreach (TileBase neighbor in allNeighbors)
             {
-                if (ttile != null)
+                if (neighbor != null)
                 {
                     ++count;
                 }
@@ -890,9 +890,9 @@ public class FloorGeneration
         else if (tile == FunctionalTileTypes.Instance.DoorTile)
         {
             int count = 0;
-            foreach (TileBase ttile in orthogonalNeighbors)
+            foreach (TileBase neighbor in orthogonalNeighbors)
             {
-                if (ttile != null)
+                if (neighbor != null)
                 {
                     ++count;
                 }

@@ -46,7 +46,7 @@ public class GameOfLife
             {
                 List<TileBase> orthogonal = new List<TileBase>();
                 List<TileBase> all = new List<TileBase>();
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < ClockwiseX.Length; i++)
                 {
                     TileBase neighbor = tilemap.GetTile(new Vector3Int(x + ClockwiseX[i], y + ClockwiseY[i], 0));
                     if (neighbor == null && !includeEmptyNeighbors)

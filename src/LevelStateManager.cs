@@ -123,18 +123,18 @@ public class LevelStateManager : MonoBehaviour
         {
             for (int b = -f.MaxBound; b < f.MaxBound; b += 1)
             {
-                GridEntry grid = f.GridEntries[f.MaxBound + a, f.MaxBound + b];
+                GridEntry entry = f.GridEntries[f.MaxBound + a, f.MaxBound + b];
                 Vector3Int set = new Vector3Int(a, b, 0);
 
-                if (grid.Type != FunctionalType.None)
+                if (entry.Type != FunctionalType.None)
                 {
-                    GameManager.FunctionalTilemap.SetTile(set, FunctionalTileTypes.Instance.FunctionalTileFromType(grid.Type));
+                    GameManager.FunctionalTilemap.SetTile(set, FunctionalTileTypes.Instance.FunctionalTileFromType(entry.Type));
 
-                    if (grid.Type == FunctionalType.Wall)
+                    if (entry.Type == FunctionalType.Wall)
                     {
                         GameManager.WallsTilemap.SetTile(set, FloorGeneration.Instance.WallTile);
                     }
-                    else if (grid.Type == FunctionalType.Door)
+                    else if (entry.Type == FunctionalType.Door)
                     {
                         Door thisDoor;
                         // A door tile with no entry in Doors leaves thisDoor at its default value.
@@ -152,36 +152,35 @@ public class LevelStateManager : MonoBehaviour
 
                         GameManager.DoorsTilemap.SetTile(set, tile);
                     }
-                    else if (grid.Type == FunctionalType.Entrance)
+                    else if (entry.Type == FunctionalType.Entrance)
                     {
                         GameManager.WallsTilemap.SetTile(set, FloorGeneration.Instance.EntranceTile);
                     }
-                    else if (grid.Type == FunctionalType.Exit)
+                    else if (entry.Type == FunctionalType.Exit)
                     {
                         GameManager.WallsTilemap.SetTile(set, FloorGeneration.Instance.ExitTile);
                     }
-                    else if (grid.Type == FunctionalType.Shopkeeper)
+                    else if (entry.Type == FunctionalType.Shopkeeper)
                     {
                         // Each shopkeeper tile spawns an object, but only the last one spawned is
                         // kept for Clear to destroy.
-                        GameObject shopkeep = Instantiate(Resources.Load("Prefabs/Shopkeeper"), TilemapUtils.GridCoordsToWorldCoords(new Vector2(a, b)) + FloorUtils.PrefabOffset, Quaternion.identity) as GameObject;
-                        shopkeepObj = shopkeep;
+                        shopkeepObj = Instantiate(Resources.Load("Prefabs/Shopkeeper"), TilemapUtils.GridCoordsToWorldCoords(new Vector2(a, b)) + FloorUtils.PrefabOffset, Quaternion.identity) as GameObject;
                     }
                 }
                 
-                if (grid.FloorTileCode != -1)
+                if (entry.FloorTileCode != -1)
                 {
-                    GameManager.FloorTilemap.SetTile(set, TileCodeLookup.Instance.GetTileByCode(grid.FloorTileCode));
+                    GameManager.FloorTilemap.SetTile(set, TileCodeLookup.Instance.GetTileByCode(entry.FloorTileCode));
                 }
 
-                if (grid.FurnitureTileCode != -1)
+                if (entry.FurnitureTileCode != -1)
                 {
-                    GameManager.FurnitureTilemap.SetTile(set, TileCodeLookup.Instance.GetTileByCode(grid.FurnitureTileCode));
+                    GameManager.FurnitureTilemap.SetTile(set, TileCodeLookup.Instance.GetTileByCode(entry.FurnitureTileCode));
                 }
 
                 // Explored tiles lose their fog tile. Unexplored ones keep whatever fog the
                 // lighting pass has placed there.
-                if (grid.Explored)
+                if (entry.Explored)
                 {
                     GameManager.FogOfWarTilemap.SetTile(set, null);
                 }
@@ -293,14 +292,14 @@ public class LevelStateManager : MonoBehaviour
     {
         // encounterSet is keyed by each member's position, which MoveEncounter keeps current. The
         // awoken symbols are therefore drawn at the members' present tiles.
-        foreach (KeyValuePair<Vector2Int, Encounter> openInGroup in enc.encounterSet)
+        foreach (KeyValuePair<Vector2Int, Encounter> member in enc.encounterSet)
         {
-            openInGroup.Value.State = MonsterState.Aggroed;
-            openInGroup.Value.TurnsStandingStill = 0;
+            member.Value.State = MonsterState.Aggroed;
+            member.Value.TurnsStandingStill = 0;
 
             awokenSymbols.Add(Instantiate(
                 awokenSymbol,
-                TilemapUtils.GridCoordsToWorldCoords(openInGroup.Key) 
+                TilemapUtils.GridCoordsToWorldCoords(member.Key) 
                 + AwokenSymbolOffset
                 + FloorUtils.PrefabOffset,
                 Quaternion.identity));
@@ -366,16 +365,16 @@ public class LevelStateManager : MonoBehaviour
 
     private void moveMonsterLeashed(Vector2Int coords, Encounter enc)
     {
-        List<Vector2Int> shortesPathHome = FloorUtils.Instance.FindPath(coords, enc.OrigLocation);
+        List<Vector2Int> shortestPathHome = FloorUtils.Instance.FindPath(coords, enc.OrigLocation);
 
-        if (shortesPathHome.Count == 0)
+        if (shortestPathHome.Count == 0)
         {
             // With no path home, the monster goes back to sleep wherever it stands.
             enc.State = MonsterState.Sleeping;
             return;
         }
 
-        Vector2Int moveTo = shortesPathHome[0];
+        Vector2Int moveTo = shortestPathHome[0];
 
         moveMonsterToSquare(enc, coords, moveTo);
     }
@@ -390,11 +389,11 @@ public class LevelStateManager : MonoBehaviour
         }
 
         enc.TurnsStandingStill = 0;
-        Vector3 movePrefab = TilemapUtils.GridCoordsToWorldCoords(dest) + FloorUtils.PrefabOffset;
+        Vector3 destWorldCoords = TilemapUtils.GridCoordsToWorldCoords(dest) + FloorUtils.PrefabOffset;
 
         // The move lasts slightly longer than the player's, and the logical position is updated at
         // once, before the animation finishes.
-        StartCoroutine(FloorUtils.Instance.MoveFloorObject(enc.FloorObject, movePrefab, PlayerCharacterController.Instance.FloorMoveSpeed + .1f));
+        StartCoroutine(FloorUtils.Instance.MoveFloorObject(enc.FloorObject, destWorldCoords, PlayerCharacterController.Instance.FloorMoveSpeed + .1f));
 
         MoveEncounter(enc, src, dest);
 

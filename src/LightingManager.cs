@@ -139,7 +139,7 @@ public class LightingManager : MonoBehaviour
 
             // Because of the math around these tiles, sometimes removing fog of war for their direct neighbors 
             // isn't enough, so we need to very actively also try to remove fog of war from them
-            List<Vector2Int> killStandard = new List<Vector2Int>
+            List<Vector2Int> orthogonalNeighbors = new List<Vector2Int>
             {
                 new Vector2Int(loc.x + 1, loc.y),
                 new Vector2Int(loc.x, loc.y + 1),
@@ -147,7 +147,7 @@ public class LightingManager : MonoBehaviour
                 new Vector2Int(loc.x, loc.y - 1),
             };
 
-            foreach (Vector2Int extra in killStandard)
+            foreach (Vector2Int extra in orthogonalNeighbors)
             {
                 if (hasFogOfWar(extra))
                 {
@@ -194,9 +194,9 @@ public class LightingManager : MonoBehaviour
         {
             List<Vector2Int> grouping = new List<Vector2Int>
             {
-                neighbors[i % 8],
-                neighbors[(i + 1) % 8],
-                neighbors[(i + 2) % 8],
+                neighbors[i % neighbors.Count],
+                neighbors[(i + 1) % neighbors.Count],
+                neighbors[(i + 2) % neighbors.Count],
             };
 
             possibleGroupings.Add(grouping);

@@ -47,9 +47,9 @@ public class CreatureAttack : CreatureAction
 		StringBuilder builder = new StringBuilder ();
 		
 		// Shows the base range only. Modifiers are not reflected.
-		string damageBonusText = minDamage + "-" + maxDamage;
+		string damageRangeText = minDamage + "-" + maxDamage;
 		
-		builder.Append (this.name).Append (": 造成 ").Append (damageBonusText).Append(" 伤害.");
+		builder.Append (this.name).Append (": 造成 ").Append (damageRangeText).Append(" 伤害.");
 		
 		return builder.ToString();
 	}

@@ -16,7 +16,7 @@ public class GrowingWeapon : PlayerAction {
 	}
 
 	public override string Execute(CreatureCard target) { 
-		int modifiedDamage = this.damage;
+		int damageDealt = this.damage;
 		// Uses raw damage; class bonuses do not apply to this attack.
 		CardManager.Instance.DealDamageToCreature(target, this.damage);
 		if (target.currentHealth <= 0) {
@@ -31,7 +31,7 @@ public class GrowingWeapon : PlayerAction {
 				}
 			}
 		}
-		return "你造成 " + modifiedDamage + " 伤害.";
+		return "你造成 " + damageDealt + " 伤害.";
 	}
 
 	public override string GetDescription() {

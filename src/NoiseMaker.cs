@@ -151,7 +151,7 @@ public class NoiseMaker : MonoBehaviour {
             soundList.Add(clip);
         }
 
-        // Random.Range with ints excludes the upper bound, so Range(0, 2) below picks index 0 or
+        // Random.Range with ints excludes the upper bound, so Range(0, Length) below picks index 0 or
         // 1.
         walkingSounds = new AudioClip[2];
         walkingSounds[0] = Resources.Load<AudioClip>("SoundFX/kenneyrpg/footstep01");
@@ -223,7 +223,7 @@ public class NoiseMaker : MonoBehaviour {
         efxSource.pitch = randomPitch;
         // Player steps play at 0.3 volume, quieter than monster steps at 0.7.
         efxSource.volume = 0.3f;
-        efxSource.PlayOneShot(walkingSounds[UnityEngine.Random.Range(0,2)]);
+        efxSource.PlayOneShot(walkingSounds[UnityEngine.Random.Range(0, walkingSounds.Length)]);
     }
 
     public void PlayMonsterWalkingSound()
@@ -236,7 +236,7 @@ public class NoiseMaker : MonoBehaviour {
         float randomPitch = Random.Range(lowPitchRange, highPitchRange);
         efxSource.pitch = randomPitch;
         efxSource.volume = 0.7f;
-        efxSource.PlayOneShot(monsterWalkingSounds[UnityEngine.Random.Range(0, 2)]);
+        efxSource.PlayOneShot(monsterWalkingSounds[UnityEngine.Random.Range(0, monsterWalkingSounds.Length)]);
     }
 
     /// <summary>

@@ -196,7 +196,7 @@ public class Player
 			if (GameManager.characterClass == CharacterClass.Royal) {
 				// Example: 3 poison becomes 4.5, which Math.Round turns into 4 by banker's
 				// rounding.
-				return (int) Math.Round((double) effectMagnitude * 1.5);
+				return (int) Math.Round((double) effectMagnitude * GameManager.RoyalPoisonBonus);
 			}
 			return effectMagnitude;
 		}

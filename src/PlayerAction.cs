@@ -19,10 +19,10 @@ public abstract class PlayerAction {
 		if (Player.GetInstance().characterClass == CharacterClass.Viking && this.damageType == DamageType.physical) {
 			double percentMissingHealth = Player.GetInstance().getPercentMissingHealth();
 			// Example: 10 of 20 health missing gives 1.375, so 8 damage becomes 11.
-			double extraDamage = (1 + (0.75 * percentMissingHealth));
+			double extraDamage = (1 + (GameManager.MaxVikingPhysicalDamageBonus * percentMissingHealth));
 			return (int) Math.Round((double) originalDamage * extraDamage);
 		} else if (Player.GetInstance().characterClass == CharacterClass.Sorcerer && this.damageType == DamageType.magic) {
-			return (int) Math.Round((double) originalDamage * 1.8);
+			return (int) Math.Round((double) originalDamage * GameManager.SorcererMagicDamageBonus);
 		}
 		return originalDamage;
 	}
@@ -33,10 +33,10 @@ public abstract class PlayerAction {
 	public static int GetModifiedDamage(int originalDamage, DamageType damageType) {
 		if (Player.GetInstance().characterClass == CharacterClass.Viking && damageType == DamageType.physical) {
 			double percentMissingHealth = Player.GetInstance().getPercentMissingHealth();
-			double extraDamage = (1 + (0.75 * percentMissingHealth));
+			double extraDamage = (1 + (GameManager.MaxVikingPhysicalDamageBonus * percentMissingHealth));
 			return (int) Math.Round((double) originalDamage * extraDamage);
 		} else if (Player.GetInstance().characterClass == CharacterClass.Sorcerer && damageType == DamageType.magic) {
-			return (int) Math.Round((double) originalDamage * 1.8);
+			return (int) Math.Round((double) originalDamage * GameManager.SorcererMagicDamageBonus);
 		}
 		return originalDamage;
 	}
@@ -53,7 +53,7 @@ public abstract class PlayerAction {
 	public int modifyBlock(int originalBlock) {
 		if (Player.GetInstance().characterClass == CharacterClass.Crusader) {
 			// Crusader block is multiplied by 1.3: 5 becomes 6.5, which rounds to 6.
-			return (int) Math.Round((double) originalBlock * 1.30);
+			return (int) Math.Round((double) originalBlock * GameManager.CrusaderBlockBonus);
 		}
 		return originalBlock;
 	}
@@ -61,7 +61,7 @@ public abstract class PlayerAction {
 	public int modifyHeal(int originalHeal) {
 		if (Player.GetInstance().characterClass == CharacterClass.Bishop) {
 			// Bishop heal is multiplied by 1.6: 5 becomes 8.
-			return (int) Math.Round((double) originalHeal * 1.6);
+			return (int) Math.Round((double) originalHeal * GameManager.BishopHealBonus);
 		}
 		return originalHeal;
 	}

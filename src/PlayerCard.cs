@@ -69,7 +69,7 @@ public class PlayerCard
 				return getEffectivePlayerEnergy();
 			} else if (this.isBow && Player.isInitialized() && Player.GetInstance().characterClass == CharacterClass.Nomad) {
 				// The Nomad pays one less for bows, but never below 0.
-				return Math.Max(this._energyCost - 1, 0);
+				return Math.Max(this._energyCost - GameManager.NomadBowEnergyReduction, 0);
 			} else {
 				return this._energyCost;
 			}

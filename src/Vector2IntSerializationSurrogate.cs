@@ -11,9 +11,9 @@ public class Vector2IntSerializationSurrogate : ISerializationSurrogate
     {
 
         // Keys x and y must match in both methods.
-        Vector2Int v3 = (Vector2Int)obj;
-        info.AddValue("x", v3.x);
-        info.AddValue("y", v3.y);
+        Vector2Int vector = (Vector2Int)obj;
+        info.AddValue("x", vector.x);
+        info.AddValue("y", vector.y);
     }
 
     // Method called to deserialize a Vector2Int object
@@ -22,12 +22,12 @@ public class Vector2IntSerializationSurrogate : ISerializationSurrogate
                                         ISurrogateSelector selector)
     {
 
-        // Vector2Int is a struct, so v3 is an unboxed copy. The filled copy is only carried out
+        // Vector2Int is a struct, so vector is an unboxed copy. The filled copy is only carried out
         // through the return value.
-        Vector2Int v3 = (Vector2Int)obj;
-        v3.x = (int)info.GetValue("x", typeof(int));
-        v3.y = (int)info.GetValue("y", typeof(int));
-        obj = v3;
+        Vector2Int vector = (Vector2Int)obj;
+        vector.x = (int)info.GetValue("x", typeof(int));
+        vector.y = (int)info.GetValue("y", typeof(int));
+        obj = vector;
         return obj;
     }
 }

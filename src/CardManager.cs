@@ -143,7 +143,7 @@ public class CardManager : MonoBehaviour
         foreach (var kvp in GameManager.Instance.CurrentEncounters)
         {
             addCreature(kvp.Value.EnemyName, index++, kvp.Value.level);
-            if (index >= 6)
+            if (index >= creatureCardPositions.Count)
                 break;
         }
 
@@ -707,7 +707,7 @@ public class CardManager : MonoBehaviour
         float maxDelay = 0;
         foreach (CreatureCard card in creatureCards)
         {
-            Effect effect = card.getEffectyByName(effectName);
+            Effect effect = card.getEffectByName(effectName);
             if (effect == null) continue;
 
             effect.Apply();
@@ -826,7 +826,7 @@ public class CardManager : MonoBehaviour
     public string ReplaceRandomPlayerCard(PlayerCard newCard)
     {
         List<int> possibleCardIndices = new List<int>();
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < playerHand.Length; i++)
         {
             if (!playerHand[i].Equals(newCard))
             {
@@ -837,7 +837,7 @@ public class CardManager : MonoBehaviour
         int idx;
         if (possibleCardIndices.Count == 0)
         {
-            idx = UnityEngine.Random.Range(0, 4);
+            idx = UnityEngine.Random.Range(0, playerHand.Length);
         }
         else
         {
@@ -1636,10 +1636,10 @@ public class CardManager : MonoBehaviour
         return false;
     }
 
-    private IEnumerator SetActiveInSeconds(GameObject obj, float seconds, bool flag)
+    private IEnumerator SetActiveInSeconds(GameObject obj, float seconds, bool active)
     {
         yield return new WaitForSeconds(seconds);
-        obj.SetActive(flag);
+        obj.SetActive(active);
     }
 
     private void ShowInfoPanels(Vector3 worldPoint)

@@ -102,7 +102,7 @@ public class CreatureCard
         return effectsToRet;
     }
 
-    public Effect getEffectyByName(string name)
+    public Effect getEffectByName(string name)
     {
         foreach (Effect eff in this.currentEffects)
         {
@@ -155,8 +155,7 @@ public class CreatureCard
             // the effect was not in the list
             return;
         }
-        Effect removal = this.currentEffects[index];        
-        MonoBehaviour.Destroy(removal.obj);
+        MonoBehaviour.Destroy(this.currentEffects[index].obj);
         this.currentEffects.RemoveAt(index);
         // Moves the remaining icons down to fill the gap left by the removed one.
         this.resetEffectPositions();

@@ -67,13 +67,13 @@ public class Effect{
     /// magnitude reaches 0 removes itself.
     /// </summary>
     public void Apply(){
-        (new Effect.ApplyEffect(applyEffect))(0, this);
+        applyEffect(0, this);
         if(this.magnitude == 0){
             this.owner.RemoveEffect(this);
         }
     }
     public int Apply(int damage){
-        int result = (new Effect.ApplyEffect(applyEffect))(damage, this);
+        int result = applyEffect(damage, this);
         if(this.magnitude == 0){
             this.owner.RemoveEffect(this);
         }

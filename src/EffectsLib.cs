@@ -63,7 +63,7 @@ public class EffectsLib{
         // Every hit adds a fresh Strength copy of magnitude 1 to the owner. The damage passes
         // through unchanged.
         Effect enraged = new Effect("Enrage", 1, EffectType.DefendModifier, "每次受到伤害获得1点力量.", "EffectIcon12", 12, delegate(int origDamage, Effect effect){
-            effect.owner.AddEffect((Effect)EffectByName("Strength", 1));
+            effect.owner.AddEffect(EffectByName("Strength", 1));
             return origDamage;
         });
         AddEffect(enraged);
@@ -106,7 +106,7 @@ public class EffectsLib{
     public static Effect EffectByName(string name, int mag){
         // An unknown name throws KeyNotFoundException.
         Effect original = Instance.effects[name];
-        Effect origCopy = (Effect)original.copy();
+        Effect origCopy = original.copy();
         if(mag != 0){ // 0 keeps the effect's default magnitude.
             if(name == "Poison"){
                 // Only Poison passes its magnitude through the player's modifier.

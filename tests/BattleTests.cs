@@ -126,7 +126,7 @@ public class BattleTests : GameTest, System.IDisposable
         Assert.Contains("你使用了 Sword", TextOf("Top Panel Text"));
         Assert.Equal(2, Energy);
         Assert.Equal(4, Hand.Length);
-        Assert.True(troll.getEffectyByName("Strength").magnitude >= 1); // its Enrage
+        Assert.True(troll.getEffectByName("Strength").magnitude >= 1); // its Enrage
 
         Play("Shield", PlayArea);
         Assert.Equal(0, Energy);
@@ -253,17 +253,17 @@ public class BattleTests : GameTest, System.IDisposable
         Play("PoisonDagger", a);
         Play("WeakRing", a);
         Play("Torch", b);
-        Assert.Equal(6, a.getEffectyByName("Poison").magnitude);
+        Assert.Equal(6, a.getEffectByName("Poison").magnitude);
         Assert.Equal(healthA - 3 - 3 - 2, a.currentHealth);
         Assert.Equal(healthB, b.currentHealth);
         EndTurn();
 
         // Poison deals its size and shrinks, burning deals its size and grows; weak halves one attack (5-8) and goes.
         Assert.Equal(healthA - 8 - 6, a.currentHealth);
-        Assert.Equal(5, a.getEffectyByName("Poison").magnitude);
-        Assert.Null(a.getEffectyByName("Weak"));
+        Assert.Equal(5, a.getEffectByName("Poison").magnitude);
+        Assert.Null(a.getEffectByName("Weak"));
         Assert.Equal(healthB - 1, b.currentHealth);
-        Assert.Equal(2, b.getEffectyByName("Burning").magnitude);
+        Assert.Equal(2, b.getEffectByName("Burning").magnitude);
         Assert.InRange(Health, 25 - 4 - 8, 25 - 2 - 5);
     }
 
@@ -272,7 +272,7 @@ public class BattleTests : GameTest, System.IDisposable
     {
         Meet(Copies("Prophesy", 4), "老鼠");
         Play("Prophesy", Foes[0]);
-        Assert.Equal(1, Foes[0].getEffectyByName("Stun").magnitude);
+        Assert.Equal(1, Foes[0].getEffectByName("Stun").magnitude);
         EndTurn();
         Assert.Equal(25, Health);
         Assert.Empty(Foes[0].currentEffects);

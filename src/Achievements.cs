@@ -28,7 +28,7 @@ public class Achievements
 	public Achievements()
 	{
 		unlockMessages = new Stack<string>();
-		isUnlocked = new bool[6];
+		isUnlocked = new bool[unlockStrings.Length];
 		// Only a stored 1 counts as unlocked. A missing key reads as 0.
 		isUnlocked[0] = (PlayerPrefs.GetInt(unlockStrings[0], 0) == 1) ? true : false;
 		isUnlocked[1] = (PlayerPrefs.GetInt(unlockStrings[1], 0) == 1) ? true : false;
@@ -59,7 +59,7 @@ public class Achievements
 		{
 			PlayerPrefs.SetInt(s,0);
 		}
-		for(int i = 0; i < 6; i++)
+		for(int i = 0; i < isUnlocked.Length; i++)
 		{
 			isUnlocked[i] = false;
 		}

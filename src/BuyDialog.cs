@@ -17,11 +17,11 @@ public class BuyDialog : MonoBehaviour
         NoiseMaker.Instance.Play("Shopkeeper");
         PlayerCharacterController.isMenuShowing = true;
         // Children 2 and 3 must be Text components for the price and current gold.
-        Text text2 = this.transform.GetChild(2).GetComponent<Text>();
-        text2.text = cost + " 金币碎片?";
-        Text text3 = this.transform.GetChild(3).GetComponent<Text>();
+        Text costText = this.transform.GetChild(2).GetComponent<Text>();
+        costText.text = cost + " 金币碎片?";
+        Text balanceText = this.transform.GetChild(3).GetComponent<Text>();
         int gold = Player.GetInstance().gold;
-        text3.text = "当前金币: " + gold;
+        balanceText.text = "当前金币: " + gold;
 
         // The purchase button appears only when the player can afford the item; equal gold is
         // enough.

@@ -74,8 +74,8 @@ public class CardTracker {
 
         // totalCardsPlayed spans turns and combats, so the heal lands on cards 3, 6, 9 and so on
         // overall.
-        if (Player.GetInstance().characterClass == CharacterClass.Hoodlum && totalCardsPlayed % 3 == 0) {
-            CardManager.Instance.HealPlayer(2);
+        if (Player.GetInstance().characterClass == CharacterClass.Hoodlum && totalCardsPlayed % GameManager.HoodlumCardsPlayedPerHeal == 0) {
+            CardManager.Instance.HealPlayer(GameManager.HoodlumCardsPlayedHealAmount);
         }
     }
 }

@@ -140,14 +140,14 @@ public class CharacterSelector : MonoBehaviour {
   // updates sprites in avatar selectors to match the currently selected character class
   void RefreshAvatars() {
     GameObject selected = characters[activeCharacterIndex];
-    Sprite class1 = selected.transform.GetChild(0).GetChild(2).GetComponent<Image>().sprite;
-    Sprite class2 = selected.transform.GetChild(0).GetChild(3).GetComponent<Image>().sprite;
+    Sprite firstAvatarSprite = selected.transform.GetChild(0).GetChild(2).GetComponent<Image>().sprite;
+    Sprite secondAvatarSprite = selected.transform.GetChild(0).GetChild(3).GetComponent<Image>().sprite;
 
     Image firstImage = firstAvatar.GetComponentInChildren<Image>();
     Image secondImage = secondAvatar.GetComponentInChildren<Image>();
 
-    firstImage.sprite = class1;
-    secondImage.sprite = class2;
+    firstImage.sprite = firstAvatarSprite;
+    secondImage.sprite = secondAvatarSprite;
   }
 
   void StartGame() {

@@ -22,7 +22,7 @@ public class PastRunEntry : MonoBehaviour
         GameObject newRun = Instantiate<GameObject>(Resources.Load("Prefabs/PastRunEntry") as GameObject);
         newRun.transform.SetParent(parent, false);
         newRun.transform.localPosition = position;
-        PastRunEntry entry = newRun.GetComponent<PastRunEntry>() as PastRunEntry;
+        PastRunEntry entry = newRun.GetComponent<PastRunEntry>();
         return entry;
     }
 
@@ -45,8 +45,7 @@ public class PastRunEntry : MonoBehaviour
         Avatars[this.index].transform.GetChild(this.gender).gameObject.SetActive(false);
         this.index = index;
         this.gender = gender;
-        Transform t = Avatars[this.index].transform.GetChild(this.gender);
-        t.gameObject.SetActive(true);
+        Avatars[this.index].transform.GetChild(this.gender).gameObject.SetActive(true);
     }
 
     public void ButtonClicked()

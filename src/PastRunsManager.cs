@@ -55,7 +55,7 @@ public class PastRunsManager : MonoBehaviour
             pastRunData = PastRun.LoadAllByScore();
         }
         RectTransform contentRect = Content.GetComponent<RectTransform>();
-        float xOffset = 0;
+        float yOffset = 0;
         float yHeight = 100;
         int i = 0;
         // Old rows go only when there is data to show; Destroy takes effect at the end of the
@@ -70,7 +70,7 @@ public class PastRunsManager : MonoBehaviour
         pastRunEntries = new List<PastRunEntry>();
         foreach (PastRun run in pastRunData)
         {
-            PastRunEntry entry = PastRunEntry.MakeNewInstance(Content.transform, new Vector3(0f, xOffset, 0f));
+            PastRunEntry entry = PastRunEntry.MakeNewInstance(Content.transform, new Vector3(0f, yOffset, 0f));
             entry.run = run;
             entry.SetText(run.deathText);
             entry.SetAvatar(run.characterClass, run.avatar);
@@ -81,7 +81,7 @@ public class PastRunsManager : MonoBehaviour
             pastRunEntries.Add(entry);
             // Rows go 90 units apart downward: row 0 at y 0, row 1 at -90, row 2 at -180. Content
             // height is 100 + 90 per row, so three rows give 370.
-            xOffset -= 90f;
+            yOffset -= 90f;
             yHeight += 90f;
             i += 1;
         }

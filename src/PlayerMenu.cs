@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class PlayerMenu : MonoBehaviour
 {
     public GameObject characterAvatar;
-    bool tapNotTapped;
+    bool isNewPress;
 
 
     void OnEnable()
@@ -16,7 +16,7 @@ public class PlayerMenu : MonoBehaviour
 		PlayerCharacterController.isMenuShowing = true;
 
 		// Set on open so the first press outside can close the menu.
-		tapNotTapped = true;
+		isNewPress = true;
 
 		GameObject avatarPrefab = (GameObject)Resources.Load("Characters/" + Player.GetInstance().getAvatarFilename(), typeof(GameObject));
 		characterAvatar.GetComponent<Image>().sprite = LevelController.Instance.playerSprite.GetComponent<SpriteRenderer>().sprite;
@@ -42,7 +42,7 @@ public class PlayerMenu : MonoBehaviour
 		else
 		{
             // Reset on release so each new press counts once, not every frame it is held.
-            tapNotTapped = true;
+            isNewPress = true;
         }
     }
 
@@ -58,11 +58,11 @@ public class PlayerMenu : MonoBehaviour
         }
 
         // Only the first frame of a press can close the menu; holding does not retrigger it.
-        if (shouldClose && tapNotTapped) {
+        if (shouldClose && isNewPress) {
             NoiseMaker.Instance.Play("Button");
             this.gameObject.SetActive(false);
         }
 
-        tapNotTapped = false;
+        isNewPress = false;
     }
 }
